@@ -208,6 +208,11 @@ namespace UnityEngine
 			return found;
 		}
 
+		public static Component[] Components(GameObject go)
+		{
+			return go.components.FindAll(c => !c.destroyed).ToArray();
+		}
+
 		public static bool Has(MonoBehaviour b, string method)
 		{
 			return Find(b.GetType(), method) != null;
