@@ -12,7 +12,6 @@ public class csAutoCarMove : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		CurVelocity_s = 0.0f;
 		time = 0.0f;
 	}
 	

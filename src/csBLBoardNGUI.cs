@@ -177,16 +177,16 @@ public class csBLBoardNGUI : MonoBehaviour {
 		if(gValue.curSpeed_h > 0)
 		spriteVNiddle.localEulerAngles = new Vector3(0,0,-gValue.curSpeed_h+3);						
 		
-		// Markers and bars are switched on once, the first time this runs after start. SetDirect
-		// then hides one of the two direction pairs.
+		// Markers and bars are switched on once, the first time this runs after start, with the
+		// forward pair lit; SetDirect then lights the pair for the direction.
 		if(!spriteBLMT.activeSelf)
 		{
 			spriteBLMT.SetActive(true);
 			spriteBRMT.SetActive(true);							
 			spriteForward.gameObject.SetActive(true);
 			spriteForward1.gameObject.SetActive(true);	
-			spriteBack.gameObject.SetActive(true);	
-			spriteBack1.gameObject.SetActive(true);	
+			spriteBack.gameObject.SetActive(false);	
+			spriteBack1.gameObject.SetActive(false);	
 			
 			spriteAccelTe.gameObject.SetActive(true);	
 			spriteAccel.gameObject.SetActive(true);	
@@ -334,8 +334,10 @@ public class csBLBoardNGUI : MonoBehaviour {
 	
 	void btnGearDownClick()
 	{
-		// Gear down drops straight to gear 0 rather than one step.
-		gValue.GearLevel = 0;
+		gValue.GearLevel --;
+		// Gear down takes one off and stops at MinGearLevel.
+		if(gValue.GearLevel < gValue.MinGearLevel)
+		gValue.GearLevel = gValue.MinGearLevel;
 	}
 	
 	void btnGearUpClick()

@@ -103,6 +103,7 @@ public class csBLDirectController : MonoBehaviour {
 						// On desktop the mouse stands in for fingerId 0.
 						gValue.DirectionId = 0;
 						startPos = curPos;
+						lastPos = curPos;
 					}
 					else
 						if(gValue.DirectionId == 0)

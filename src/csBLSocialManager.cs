@@ -174,8 +174,8 @@ public class csBLSocialManager : MonoBehaviour {
 			return;
 		}
 		
-		// The score shared here is RemainScore, while the Facebook wall post uses ResultScore.
-		MyTwitter.PostToWall(20, (int)gValue.UserData.RemainScore);
+		// The tweet shares the same score as the Facebook wall post, ResultScore.
+		MyTwitter.PostToWall(20, (int)gValue.ResultScore);
 	}
 	
 	void btnFBLoginClick()

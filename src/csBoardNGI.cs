@@ -150,8 +150,8 @@ public class csBoardNGI : MonoBehaviour {
 				spriteLTMT.SetActive(true);
 				spriteForward.gameObject.SetActive(true);
 				spriteForward1.gameObject.SetActive(true);
-				spriteBack.gameObject.SetActive(true);
-				spriteBack1.gameObject.SetActive(true);
+				spriteBack.gameObject.SetActive(false);
+				spriteBack1.gameObject.SetActive(false);
 				spriteAccelTe.gameObject.SetActive(true);
 				spriteAccel.gameObject.SetActive(true);
 				spriteBrakeTe.gameObject.SetActive(true);

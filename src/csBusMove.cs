@@ -145,6 +145,11 @@ public class csBusMove : MonoBehaviour {
         {
             gValue.fBackLight = false;
         }
+        if (BackLightL.activeSelf != gValue.fBackLight)
+        {
+            BackLightL.SetActive(gValue.fBackLight);
+            BackLightR.SetActive(gValue.fBackLight);
+        }
         
         // Only the front colliders turn. curWheelSteer is scaled by MaxSteer to give degrees about
         // the local Y axis.
@@ -245,6 +250,16 @@ public class csBusMove : MonoBehaviour {
         }else
         {
             Global.curOnRoad = string.Empty;
+        }
+        // Driving starts when the bus first stands on the road, and parking when it stands on a
+        // lot after that.
+        if (Global.curOnRoad == "ROADL" || Global.curOnRoad == "ROADR")
+        {
+            Global.fDrivingStart = true;
+        }
+        else if (Global.fDrivingStart && Global.curOnRoad == "ParkGround")
+        {
+            Global.fParkingStart = true;
         }
 
         // Zeroing the roll keeps CenterOfMass upright about its forward axis. restAlign is

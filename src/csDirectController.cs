@@ -100,6 +100,7 @@ public class csDirectController : MonoBehaviour {
 						// The mouse has no finger id, so 0 stands for the held left button.
 						gValue.DirectionId = 0;                                           
 						startPos = curPos;
+						lastPos = curPos;
 					}
 					else if(gValue.DirectionId == 0)
 					{

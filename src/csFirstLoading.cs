@@ -37,6 +37,7 @@ public class csFirstLoading : MonoBehaviour {
 		SaveLoad.CreateXML(UserData);
 
 		fCheckFacebook = false;
+		StartCoroutine(CheckFacebook(fbPath));
 	}
 
 	IEnumerator CheckFacebook(string path) {
@@ -104,8 +105,8 @@ public class csFirstLoading : MonoBehaviour {
 	GameObject starFlash;
 	// Update is called once per frame
 	void Update () {
-		// The angle is never incremented here, so the back light stays at whatever zAngle holds;
-		// wrapping past 360 keeps it in range.
+		// The back light turns half a degree a frame; wrapping past 360 keeps it in range.
+		zAngle += 0.5f;
 		if (zAngle > 360)
 		{
 			zAngle = 0;

@@ -210,6 +210,8 @@ public class csMapManager : MonoBehaviour
 		// Moves this object onto the start parking spot so the main bus begins there.
 		this.transform.position  = gValue.MainBusStartPos;
 		this.transform.eulerAngles = gValue.MainBusStartEuler;
+		// The end lot goes where the road ends.
+		CreateEndMap(Global.gRoadManager.curPos.position, Global.gRoadManager.curPos.eulerAngles);
 	}
 	 
 	

@@ -203,6 +203,9 @@ public class csPieceRoad : MonoBehaviour
         // 첫번째 타일
         // Global.curRoad 에 할당 
 
+        Global.prevcarPosList.Clear();
+        Global.prevbusPosList.Clear();
+
         Global.curcarPosList.Clear();
         Global.curbusPosList.Clear();
 
@@ -239,9 +242,34 @@ public class csPieceRoad : MonoBehaviour
         }                    
 	}
 
-	// Update is called once per frame
+	/// <summary>
+	/// In the bonus level the road rolls on a piece once the bus passes the middle marker:
+	/// vehicles and buildings move back a piece, the next piece is built and peopled, and the
+	/// markers move as Start places them.
+	/// </summary>
 	void Update ()
 	{	
+		if (!Global.fBonusMode)
+		{
+			return;
+		}
+		GameObject[] buses = GameObject.FindGameObjectsWithTag("MainBus");
+		if (buses.Length == 0 || Global.gMiddleGO.transform.InverseTransformPoint(buses[0].transform.position).z < 0)
+		{
+			return;
+		}
+		Global.RefreshVehicles();
+		Global.RemovePrevBuildings();
+		Global.prevRoad = Global.curRoad;
+		Global.curRoad = Global.nextRoad;
+		Global.nextRoad = CreateOneStep(1);
+		Global.SetAccelerV(1);
+		Global.PlaceVehicles(1);
+		Global.curRoadCount++;
+		Global.gMiddleGO.transform.position = Global.curRoad.MiddlePos;
+		Global.gMiddleGO.transform.eulerAngles = Global.curRoad.MiddleEuler;
+		Global.gCutBackGO.transform.position = Global.prevRoad.MiddlePos;
+		Global.gCutBackGO.transform.eulerAngles = Global.prevRoad.MiddleEuler;
 	}
 
 	/// <summary>

@@ -86,7 +86,7 @@ public class csScore : MonoBehaviour {
 		}
 		
 		// 리플레이 뷰이면 배출기 끄기
-		if(gValue.fRecordView || gValue.fRecordStarted) {
+		if(gValue.fRecordView || gValue.fRecordViewStarted) {
 			if(FLPart.activeSelf) {
 				FLPart.SetActive(false);
 			}

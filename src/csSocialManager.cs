@@ -158,7 +158,7 @@ public class csSocialManager : MonoBehaviour {
 			lblSocialResult.alpha = 1f;
 			return;
 		}
-		MyTwitter.PostToWall(gValue.GameLevel,(int)gValue.UserData.RemainScore);
+		MyTwitter.PostToWall(gValue.GameLevel,(int)gValue.LevelScore);
 	}
 	
 	private void btnFBLoginClick()

@@ -217,14 +217,14 @@ public class csVehicleManager : MonoBehaviour
             if (Global.fParkingStart)
             {
                 // One snapshot per physics step while parking is under way, so replay steps
-                // through one record per FixedUpdate. The brake light flag is not set here, so it
-                // keeps its default in new records.
+                // through one record per FixedUpdate.
                 csVehicleRecordData tempdata = new csVehicleRecordData();
                 tempdata.mainpos = MainBusGO.transform.position;
                 tempdata.maineularAngles = MainBusGO.transform.eulerAngles;
                 tempdata.mainrpm = gValue.curRpm;
                 tempdata.mainspeed_h = gValue.curSpeed_h;
                 tempdata.mainsteer = gValue.curWheelSteer;
+                tempdata.mainBackLight = gValue.fBackLight;
 
                 gValue.recordArray.Add(tempdata);
             }

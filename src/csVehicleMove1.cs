@@ -337,8 +337,7 @@ public class csVehicleMove1 : MonoBehaviour
         }
 
 
-        // fBrake is cleared after each step, so braking needs a fresh request every step. Brake
-        // never sets it true, so the brake path only runs if fBrake is set elsewhere.
+        // fBrake is cleared after each step, so braking needs a fresh request every step.
         if (fBrake)
         {
             fBrake = false;
@@ -395,7 +394,7 @@ public class csVehicleMove1 : MonoBehaviour
         }
 
         this.targetspeed_h = targetspeed_h;
-
+        fBrake = true;
     }
 
 

@@ -273,7 +273,7 @@ namespace UnityEngine
 				d += 360.0;
 			}
 			float f = (float)d;
-			return f >= 360f ? 0f : f;
+			return f >= 360f || f == 0f ? 0f : f;
 		}
 
 		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
