@@ -5,12 +5,16 @@ using UnityEngine;
 /// </summary>
 public static class Build
 {
+	/// <summary>
+	/// A child starts at its parent's origin, as one placed under it in the editor.
+	/// </summary>
 	public static GameObject Make(string name, Transform parent)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
 		{
 			go.transform.parent = parent;
+			go.transform.localPosition = Vector3.zero;
 		}
 		return go;
 	}

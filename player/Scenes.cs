@@ -269,5 +269,6 @@ public static class Scenes
 			ui.slot = slot;
 			ui.label = Child<UILabel>(go.transform, slot + "Label");
 		}
+		Make("Test", null).AddComponent<test>();
 	}
 }
