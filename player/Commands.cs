@@ -57,6 +57,8 @@ public static class Commands
 				{
 					Host.Wheel(wheel, F(w[1]));
 				}
+				// The body rolls with its wheels, as the physics would move it.
+				Bus().rigidbody.velocity = Bus().transform.forward * (Wheels()[0].radius * 2f * Mathf.PI * F(w[1]) / 60f);
 				break;
 			case "hit":
 				GameObject other = Build.Tagged("hit " + w[1], w[1], null);
