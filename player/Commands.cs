@@ -73,17 +73,22 @@ public static class Commands
 
 	/// <summary>
 	/// A tap on the button bound to the handler: the first script in the scene that has it gets
-	/// it, with the button (the object named as the handler's start) where it takes one.
+	/// it, with the button (the object named as the handler's start) where it takes one. A hidden
+	/// or disabled button takes no tap, as in NGUI.
 	/// </summary>
 	static void Send(string handler)
 	{
 		GameObject button = null;
 		foreach (GameObject go in Host.Objects)
 		{
-			if (go.activeInHierarchy && go.name.Length > 3 && handler.StartsWith(go.name) && (button == null || go.name.Length > button.name.Length))
+			if (go.name.Length > 3 && handler.StartsWith(go.name) && (button == null || go.name.Length > button.name.Length))
 			{
 				button = go;
 			}
+		}
+		if (button != null && (!button.activeInHierarchy || (button.GetComponent<UIButton>() != null && !button.GetComponent<UIButton>().isEnabled)))
+		{
+			throw new ArgumentException(button.name + " is " + (button.activeInHierarchy ? "disabled" : "hidden"));
 		}
 		foreach (GameObject go in Host.Objects)
 		{
