@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using static Build;
 
@@ -8,6 +10,17 @@ using static Build;
 public static class Assets
 {
 	static readonly string[] wheelIds = { "FL", "FR", "BL", "BR" };
+
+	/// <summary>
+	/// The bus's part that each script's Inspector field of that name points at.
+	/// </summary>
+	static readonly Dictionary<string, string> parts = new Dictionary<string, string>
+	{
+		{ "CenterOfMass", "CenterOfMass" }, { "Handler", "SteeringColumn/SteeringWheel" }, { "HandlerUpDown", "SteeringColumn" },
+		{ "SndEngineGO", "SndEngine" }, { "SndAccelerGO", "SndAcceler" }, { "SndBrakeGO", "SndBrake" }, { "SndGo", "SndCrash" }, { "SndCrashGO", "SndCrash" },
+		{ "Forward", "Forward" }, { "Left", "Left" }, { "Right", "Right" }, { "BackL", "BackL" }, { "BackR", "BackR" },
+		{ "HeadBack", "HeadBack" }, { "RightTop", "RightTop" }, { "LeftTop", "LeftTop" }
+	};
 
 	public static void Setup()
 	{
@@ -69,6 +82,25 @@ public static class Assets
 		return go.transform.FindChild(path);
 	}
 
+	/// <summary>
+	/// Points the scripts' Inspector fields at the bus's parts, as the prefab does.
+	/// </summary>
+	static void Wire(GameObject bus)
+	{
+		foreach (Component c in Host.Components(bus))
+		{
+			foreach (FieldInfo f in c.GetType().GetFields())
+			{
+				string path;
+				if (parts.TryGetValue(f.Name, out path))
+				{
+					Transform part = Find(bus, path);
+					f.SetValue(c, f.FieldType == typeof(Camera) ? (object)part.camera : part);
+				}
+			}
+		}
+	}
+
 	static GameObject MainBus(string name)
 	{
 		Transform[] wheels;
@@ -76,16 +108,16 @@ public static class Assets
 		bus.AddComponent<csGlobal>();
 		bus.AddComponent<csMapManager>();
 		bus.AddComponent<csVehicleManager>();
-		csCamera cams = bus.AddComponent<csCamera>();
+		bus.AddComponent<csCamera>();
 		bus.AddComponent<csMotorController>();
-		csEngineController engine = bus.AddComponent<csEngineController>();
+		bus.AddComponent<csEngineController>();
 		bus.AddComponent<csDirectController>();
 		bus.AddComponent<csHeadViewController>();
 		bus.AddComponent<csHandleController>();
 		bus.AddComponent<csScore>();
-		csBusMove move = bus.AddComponent<csBusMove>();
-		csSound sound = bus.AddComponent<csSound>();
-		csCrashSound crash = bus.AddComponent<csCrashSound>();
+		bus.AddComponent<csBusMove>();
+		bus.AddComponent<csSound>();
+		bus.AddComponent<csCrashSound>();
 		bus.AddComponent<csBloodController>();
 		bus.AddComponent<csTopViewController>();
 		for (int axle = 0; axle < 2; axle++)
@@ -104,21 +136,7 @@ public static class Assets
 		Make("BRPos", bus.transform, 1.2f, 0f, -4.5f);
 		Hidden("UnVisible", Make("BusBody", bus.transform).transform);
 
-		move.CenterOfMass = Find(bus, "CenterOfMass");
-		engine.Handler = Find(bus, "SteeringColumn/SteeringWheel");
-		engine.HandlerUpDown = Find(bus, "SteeringColumn");
-		sound.SndEngineGO = Find(bus, "SndEngine");
-		sound.SndAccelerGO = Find(bus, "SndAcceler");
-		sound.SndBrakeGO = Find(bus, "SndBrake");
-		crash.SndGo = Find(bus, "SndCrash");
-		cams.Forward = Find(bus, "Forward").camera;
-		cams.Left = Find(bus, "Left").camera;
-		cams.Right = Find(bus, "Right").camera;
-		cams.BackL = Find(bus, "BackL").camera;
-		cams.BackR = Find(bus, "BackR").camera;
-		cams.HeadBack = Find(bus, "HeadBack").camera;
-		cams.RightTop = Find(bus, "RightTop").camera;
-		cams.LeftTop = Find(bus, "LeftTop").camera;
+		Wire(bus);
 		foreach (string mirror in new string[] { "BackL", "BackR", "RightTop", "LeftTop" })
 		{
 			Find(bus, mirror).gameObject.AddComponent<csFlipCamera>();
@@ -130,28 +148,18 @@ public static class Assets
 	{
 		Transform[] wheels;
 		GameObject bus = Body(name, out wheels);
-		csBLGlobal global = bus.AddComponent<csBLGlobal>();
+		bus.AddComponent<csBLGlobal>();
 		bus.AddComponent<csBLVehicleManager>();
-		csBLCamera cams = bus.AddComponent<csBLCamera>();
+		bus.AddComponent<csBLCamera>();
 		bus.AddComponent<csBLMotorController>();
-		csBLEngineController engine = bus.AddComponent<csBLEngineController>();
+		bus.AddComponent<csBLEngineController>();
 		bus.AddComponent<csBLDirectController>();
-		csBLBusMove move = bus.AddComponent<csBLBusMove>();
+		bus.AddComponent<csBLBusMove>();
 		bus.AddComponent<csBLHandleController>();
 		bus.AddComponent<csBLScore>();
-		csBLSound sound = bus.AddComponent<csBLSound>();
+		bus.AddComponent<csBLSound>();
 		bus.AddComponent<csBloodController>();
-
-		global.SndCrashGO = Find(bus, "SndCrash");
-		move.CenterOfMass = Find(bus, "CenterOfMass");
-		engine.Handler = Find(bus, "SteeringColumn/SteeringWheel");
-		engine.HandlerUpDown = Find(bus, "SteeringColumn");
-		sound.SndEngineGO = Find(bus, "SndEngine");
-		sound.SndAccelerGO = Find(bus, "SndAcceler");
-		sound.SndBrakeGO = Find(bus, "SndBrake");
-		cams.Forward = Find(bus, "Forward").camera;
-		cams.BackL = Find(bus, "BackL").camera;
-		cams.BackR = Find(bus, "BackR").camera;
+		Wire(bus);
 		return bus;
 	}
 

@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -32,12 +31,7 @@ namespace UnityEngine
 		/// </summary>
 		public static float Angle(Vector2 from, Vector2 to)
 		{
-			float d = from.magnitude * to.magnitude;
-			if (d < 1e-15f)
-			{
-				return 0;
-			}
-			return (float)(Math.Acos(Math.Clamp((from.x * to.x + from.y * to.y) / d, -1f, 1f)) * 180.0 / Math.PI);
+			return Vector3.Angle(new Vector3(from.x, from.y, 0), new Vector3(to.x, to.y, 0));
 		}
 
 		public override bool Equals(object other) { return other is Vector2 && this == (Vector2)other; }
