@@ -16,8 +16,7 @@ namespace UnityEngine
 	{
 		public static bool MakingAssets;
 		public static bool Quitted;
-		public static int Frame;
-		public static string Scene;
+		internal static int Frame;
 
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -60,7 +59,6 @@ namespace UnityEngine
 		public static void Reset(string dataPath, int seed)
 		{
 			Clear();
-			Scene = null;
 			pendingLevel = null;
 			Quitted = false;
 			Frame = 0;
@@ -292,12 +290,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Resize(int width, int height)
-		{
-			Screen.widthField = width;
-			Screen.heightField = height;
-		}
-
 		public static void Platform(RuntimePlatform platform)
 		{
 			Application.platformField = platform;
@@ -332,7 +324,7 @@ namespace UnityEngine
 			return particles.playing;
 		}
 
-		public static void Error(Exception e)
+		internal static void Error(Exception e)
 		{
 			while (e is TargetInvocationException && e.InnerException != null)
 			{
@@ -379,7 +371,6 @@ namespace UnityEngine
 				Event("error Level '" + scene + "' couldn't be loaded");
 				return;
 			}
-			Scene = scene;
 			Event("scene " + scene);
 			try
 			{
