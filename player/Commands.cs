@@ -53,12 +53,14 @@ public static class Commands
 			case "lift": Host.Lift(int.Parse(w[1])); break;
 			case "ground": Ground(w[1]); break;
 			case "rpm":
-				foreach (WheelCollider wheel in Wheels())
+				List<WheelCollider> wheels = Wheels();
+				foreach (WheelCollider wheel in wheels)
 				{
 					Host.Wheel(wheel, F(w[1]));
 				}
 				// The body rolls with its wheels, as the physics would move it.
-				Bus().rigidbody.velocity = Bus().transform.forward * (Wheels()[0].radius * 2f * Mathf.PI * F(w[1]) / 60f);
+				Transform bus = Bus().transform;
+				bus.rigidbody.velocity = bus.forward * (wheels[0].radius * 2f * Mathf.PI * F(w[1]) / 60f);
 				break;
 			case "hit":
 				GameObject other = Build.Tagged("hit " + w[1], w[1], null);
