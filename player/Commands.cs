@@ -48,6 +48,7 @@ public static class Commands
 			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1]), true); break;
 			case "keyup": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1]), false); break;
 			case "axis": Host.Axis(w[1], F(w[2])); break;
+			case "tilt": Host.Tilt(new Vector3(F(w[1]), F(w[2]), F(w[3]))); break;
 			case "platform": Host.Platform((RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), w[1])); break;
 			case "touch": Host.Finger(int.Parse(w[1]), F(w[2]), F(w[3])); break;
 			case "lift": Host.Lift(int.Parse(w[1])); break;
@@ -83,7 +84,7 @@ public static class Commands
 		GameObject button = null;
 		foreach (GameObject go in Host.Objects)
 		{
-			if (go.name.Length > 3 && handler.StartsWith(go.name) && (button == null || go.name.Length > button.name.Length))
+			if (go.name.Length > 3 && handler.StartsWith(go.name, StringComparison.OrdinalIgnoreCase) && (button == null || go.name.Length > button.name.Length))
 			{
 				button = go;
 			}

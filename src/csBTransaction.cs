@@ -9,6 +9,7 @@ public class csBTransaction : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		Global.fBonusMode = true;
 		
 		csSaveLoad cSaveLoad = new csSaveLoad();
 		csUserData UserData = cSaveLoad.LoadXML();

@@ -245,7 +245,8 @@ public class csPieceRoad : MonoBehaviour
 	/// <summary>
 	/// In the bonus level the road rolls on a piece once the bus passes the middle marker:
 	/// vehicles and buildings move back a piece, the next piece is built and peopled, and the
-	/// markers move as Start places them.
+	/// markers move as Start places them. The marker sits a tenth of a piece before the end, so a
+	/// bus further than a fifth of a piece from it is in front of a later bend, not past it.
 	/// </summary>
 	void Update ()
 	{	
@@ -254,7 +255,8 @@ public class csPieceRoad : MonoBehaviour
 			return;
 		}
 		GameObject[] buses = GameObject.FindGameObjectsWithTag("MainBus");
-		if (buses.Length == 0 || Global.gMiddleGO.transform.InverseTransformPoint(buses[0].transform.position).z < 0)
+		if (buses.Length == 0 || Global.gMiddleGO.transform.InverseTransformPoint(buses[0].transform.position).z < 0
+			|| Vector3.Distance(Global.gMiddleGO.transform.position, buses[0].transform.position) > ConstValue.CRoadStepCount * PosProperty.Cstep / 5)
 		{
 			return;
 		}

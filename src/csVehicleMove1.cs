@@ -346,7 +346,7 @@ public class csVehicleMove1 : MonoBehaviour
         else
         {
             // savedspeed_h of -1 marks no saved speed; while one is saved the vehicle regains
-            // speed by CMaxAcceler per step until it passes it.
+            // speed by CMaxAcceler per step until it reaches it.
             if (savedspeed_h >= 0)
             {
                 curSpeed_h = curSpeed_h + (curSpeed_h * ConstValue.CMaxAcceler);
@@ -354,6 +354,7 @@ public class csVehicleMove1 : MonoBehaviour
 
                 if (curSpeed_h > savedspeed_h)
                 {
+                    curSpeed_h = savedspeed_h;
                     savedspeed_h = -1;
                 }
             }
@@ -383,7 +384,7 @@ public class csVehicleMove1 : MonoBehaviour
 
     private bool fBrake;
     private float targetspeed_h;
-    private float savedspeed_h;
+    private float savedspeed_h = -1;
 
 
     public void Brake(float targetspeed_h)
@@ -483,8 +484,7 @@ public class csVehicleMove1 : MonoBehaviour
     private float CBrakeAccel = 100.0f;
 
     /// <summary>
-    /// Starting speed in km/h; savedspeed_h starts at 0, so the first Stop or Brake does not save
-    /// the speed.
+    /// Starting speed in km/h.
     /// </summary>
     public float curSpeed_h = 50;
 

@@ -96,11 +96,15 @@ public class BonusTests
 		Assert.Contains(Global.liveCarList.ToArray(), c => ((GameObject)c).GetComponent<csVehicleMove1>().findVPos.mapnum == 1);
 
 		List<string> lines = Play.Run("rpm 600");
-		for (int i = 0; i < 8; i++)
+		for (int i = 4; i < 12; i++)
 		{
 			lines.AddRange(Place(Global.curRoad.LastPos, Global.curRoad.LastEuler.y));
 			lines.AddRange(Play.Run("wait 1"));
+			Assert.Equal(i, Global.curRoadCount);
 		}
+		// Past a bend of more than 90° the bus is in front of the next marker too, far from it.
+		Transform middle = Global.gMiddleGO.transform;
+		Place(middle.position + middle.forward * 300f, middle.eulerAngles.y);
 		Assert.Equal(11, Global.curRoadCount);
 		Assert.DoesNotContain(lines, l => l.StartsWith("error"));
 		Assert.Equal(ConstValue.CMaxVehicleCount, Global.liveCarList.Count + Global.hideCarList.Count);

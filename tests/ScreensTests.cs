@@ -53,6 +53,8 @@ public class ScreensTests
 		Assert.Contains("sprite spriteLicence = champion2", lines);
 		Assert.DoesNotContain("level BonousLevel", lines);
 		Assert.Contains("level BonousLevel", Play.Run("wait 0.06"));
+		Play.Run("wait 0.1");
+		Assert.NotNull(Global.prevRoad);
 	}
 
 	[Fact]

@@ -143,7 +143,11 @@ public class TrafficTests
 			BusAhead(car, distance);
 			Play.Run(distance < 0 ? "ground ROADL" : "ground ROADR", "wait 0.04");
 			held = car.transform.position;
-			Play.Run("wait 0.1");
+			for (int i = 0; i < 5; i++)
+			{
+				Host.Step();
+				Assert.InRange(car.curSpeed_h, 0f, ConstValue.CMaxCarSpeed_h);
+			}
 			Assert.NotEqual(held, car.transform.position);
 		}
 		BusAhead(bus, 12f);
