@@ -49,6 +49,8 @@ public static class Commands
 			case "keyup": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1]), false); break;
 			case "axis": Host.Axis(w[1], F(w[2])); break;
 			case "tilt": Host.Tilt(new Vector3(F(w[1]), F(w[2]), F(w[3]))); break;
+			case "web": Host.Web(w[1], w[2]); break;
+			case "friend": Host.Friend(w[1], uint.Parse(w[2])); break;
 			case "platform": Host.Platform((RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), w[1])); break;
 			case "touch": Host.Finger(int.Parse(w[1]), F(w[2]), F(w[3])); break;
 			case "lift": Host.Lift(int.Parse(w[1])); break;

@@ -237,6 +237,7 @@ public class csSelectPanel : MonoBehaviour {
 
 				UIButton button = gameObject.transform.FindChild("btnGLeaderBoard").GetComponent<UIButton>();
 				button.isEnabled = true;
+				gameObject.transform.FindChild("btnFBLeaderboard").GetComponent<UIButton>().isEnabled = true;
 			}
 			else
 			{
@@ -255,6 +256,7 @@ public class csSelectPanel : MonoBehaviour {
 
 					UIButton button = gameObject.transform.FindChild("btnGLeaderBoard").GetComponent<UIButton>();
 					button.isEnabled = true;
+					gameObject.transform.FindChild("btnFBLeaderboard").GetComponent<UIButton>().isEnabled = true;
 
 					UISprite SpriteProgress = gameObject.transform.FindChild ("SpriteProgress").GetComponent<UISprite> ();
 					SpriteProgress.alpha = 0f;
@@ -271,6 +273,37 @@ public class csSelectPanel : MonoBehaviour {
 		}
 
 
+
+		// 페이스북 리더보드 표시: the friends' scores come in with the login, then the board loads.
+		if ( fFBLeaderboardShow == true )
+		{
+			processingTime += Time.deltaTime;
+			if ( GameFacebook.fProcessing == false || processingTime >= ConstValue.SocialMaxTime )
+			{
+				fFBLeaderboardShow = false;
+
+				if ( GameFacebook.fProcessing == false && GameFacebook.fProcessResult == true )
+				{
+					Application.LoadLevel("FBLeaderBoard");
+				}
+				else
+				{
+					GameFacebook.fProcessing = false;
+					lblMessage.text = "Facebook Leaderboard show failed!\nTry again";
+					lblMessage.alpha = 1;
+				}
+
+				gameObject.transform.FindChild ("SpriteProgress").GetComponent<UISprite> ().alpha = 0f;
+				gameObject.transform.FindChild("btnFBLeaderboard").GetComponent<UIButton>().isEnabled = true;
+				gameObject.transform.FindChild("btnGLeaderBoard").GetComponent<UIButton>().isEnabled = true;
+			}
+			else
+			{
+				int leftTime = (int)(ConstValue.SocialMaxTime - processingTime);
+				lblMessage.text = leftTime.ToString();
+				lblMessage.alpha = 1;
+			}
+		}
 
 		// UI 정보 갱신
 		int score = (int)UserData.Score;
@@ -544,8 +577,8 @@ public class csSelectPanel : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the spinner and disables both leaderboard buttons; Update re-enables only
-	/// btnGLeaderBoard when the call ends or times out.
+	/// Shows the spinner and disables both leaderboard buttons; Update re-enables them when the
+	/// call ends or times out.
 	/// </summary>
 	void btnGLeaderboardClick()
 	{
@@ -561,6 +594,28 @@ public class csSelectPanel : MonoBehaviour {
 		button.isEnabled = false;
 		button = gameObject.transform.FindChild("btnGLeaderBoard").GetComponent<UIButton>();
 		button.isEnabled = false;
+	}
+
+	/// <summary>
+	/// The board's Exit clears the friends' scores, so each visit logs in again to fetch them
+	/// afresh; Update loads FBLeaderBoard once they are in.
+	/// </summary>
+	void btnFBLeaderboardClick()
+	{
+		if ( GameFacebook.Avaliable == false )
+		{
+			lblMessage.text = "Not Logined!\nFacebook is not reachable";
+			lblMessage.alpha = 1;
+			return;
+		}
+
+		fFBLeaderboardShow = true;
+		processingTime = 0f;
+		GameFacebook.FBLogin();
+
+		gameObject.transform.FindChild ("SpriteProgress").GetComponent<UISprite> ().alpha = 1f;
+		gameObject.transform.FindChild("btnFBLeaderboard").GetComponent<UIButton>().isEnabled = false;
+		gameObject.transform.FindChild("btnGLeaderBoard").GetComponent<UIButton>().isEnabled = false;
 	}
 
 	void OnGUI()

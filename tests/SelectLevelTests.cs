@@ -180,7 +180,7 @@ public class SelectLevelTests
 		Assert.Contains("label lblMessage = 19", Play.Run("wait 0.02"));
 		Assert.Contains("label lblMessage = Google Leaderboard show success!", Play.Run("wait 0.02"));
 		Assert.True(Enabled("btnGLeaderBoard"));
-		Assert.False(Enabled("btnFBLeaderboard"));
+		Assert.True(Enabled("btnFBLeaderboard"));
 		Assert.Equal(0f, Play.Get<UISprite>("SpriteProgress").alpha);
 
 		Play.Fresh("SelectLevel");

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -134,25 +136,35 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void FriendsBoardListsUnpackedRowsAndScrollsToMine()
+	public void FriendsBoardOpensFromTheLevelSelectWithUnpackedRowsAndScrollsToMine()
 	{
-		Play.Fresh(null);
-		string avatar = Path.Combine(Application.dataPath, "..", "avatar.png");
-		File.WriteAllBytes(avatar, new byte[] { 1, 2, 3 });
-		GameFacebook.currentName = "me";
-		for (int i = 0; i < 10; i++)
+		Play.Fresh("SelectLevel");
+		Play.Run("wait 0.1", "send btnFBLeaderboardClick");
+		Assert.Equal("Not Logined!\nFacebook is not reachable", Play.Label("lblMessage"));
+
+		// The site and its avatars answer from this machine.
+		HttpListener site = new HttpListener();
+		site.Prefixes.Add("http://127.0.0.1:" + Port() + "/");
+		site.Start();
+		site.BeginGetContext(Answer, site);
+		Play.Run("web www.facebook.com " + site.Prefixes.First(), "web graph.facebook.com " + site.Prefixes.First(), "friend " + Environment.UserName + " 325800");
+		for (int i = 0; i < 9; i++)
 		{
-			GameFacebook.userListNames.Add(i == 9 ? "me" : "friend" + i);
-			GameFacebook.userListScores.Add(i == 9 ? 325800u : 1237512u);
-			GameFacebook.userAvatarStrs.Add(new System.Uri(avatar).AbsoluteUri);
+			Play.Run("friend friend" + i + " 1237512");
 		}
-		Host.Load("FBLeaderBoard");
-		Play.Run("wait 0.1");
+		Play.Run("load Splash", "wait 5.1");
+		Assert.True(GameFacebook.Avaliable);
+		Play.Run("send btnFBLeaderboardClick");
+		Assert.False(Play.Get<UIButton>("btnGLeaderBoard").isEnabled);
+		Assert.Equal(1f, Play.Get<UISprite>("SpriteProgress").alpha);
+		Assert.Contains("level FBLeaderBoard", Play.Run("wait 0.1"));
+		Play.Run("wait 0.5");
+		site.Stop();
 		GameObject[] rows = Host.Objects.Where(o => o.name == "Item(Clone)").ToArray();
 		Assert.Equal(10, rows.Length);
 		string[] labels = { "lblRank", "lblName", "lblSkillScore", "lblScore", "lblLicence" };
 		Assert.Equal(new string[] { "1", "friend0", "12", "2512", "13" }, labels.Select(l => rows[0].transform.FindChild(l).GetComponent<UILabel>().text));
-		Assert.Equal(new string[] { "10", "me", "3", "800", "12" }, labels.Select(l => rows[9].transform.FindChild(l).GetComponent<UILabel>().text));
+		Assert.Equal(new string[] { "10", Environment.UserName, "3", "800", "12" }, labels.Select(l => rows[9].transform.FindChild(l).GetComponent<UILabel>().text));
 		Assert.Equal("expert", rows[0].transform.FindChild("spriteLicence").GetComponent<UISprite>().spriteName);
 		Assert.Equal(new Color(0f, 0f, 1f, 1f), rows[9].transform.FindChild("spritCellBack").GetComponent<UISprite>().color);
 		Assert.Equal(new Color(1f, 1f, 1f, 1f), rows[0].transform.FindChild("spritCellBack").GetComponent<UISprite>().color);
@@ -167,5 +179,29 @@ public class SocialTests
 		Assert.Contains("level SelectLevel", Play.Run("send btnExitClick", "wait 0.02"));
 		Assert.Empty(GameFacebook.userListNames);
 		Assert.Empty(GameFacebook.userListScores);
+	}
+
+	static int Port()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		return port;
+	}
+
+	static void Answer(IAsyncResult request)
+	{
+		HttpListener site = (HttpListener)request.AsyncState;
+		try
+		{
+			HttpListenerContext context = site.EndGetContext(request);
+			site.BeginGetContext(Answer, site);
+			context.Response.OutputStream.Write(new byte[] { 1, 2, 3 });
+			context.Response.Close();
+		}
+		catch (Exception)
+		{
+		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Prime31 Facebook plug-in, only what GameFacebook calls (Prime31.FacebookAndroid,
 // FacebookManager, FacebookScore): it logs in a local player, keeps what is posted, gives the
-// posted score back as the friends' scores, and answers each call through FacebookManager's
-// events on the next frame, as the plug-in would.
+// posted score back with the friends' scores the host has set (Host.Friend), and answers each
+// call through FacebookManager's events on the next frame, as the plug-in would.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -75,18 +75,23 @@ namespace Prime31
 		}
 
 		/// <summary>
-		/// Replaces the player's score.
+		/// Replaces the named player's score.
 		/// </summary>
+		internal static void Friend(string name, uint score)
+		{
+			scores.RemoveAll(s => s.name == name);
+			FacebookScore kept = new FacebookScore();
+			kept.name = name;
+			kept.pictureUrl = "https://graph.facebook.com/" + name + "/picture";
+			kept.score = score;
+			scores.Add(kept);
+		}
+
 		public static void postScore(uint score)
 		{
 			if (loggedIn)
 			{
-				scores.RemoveAll(s => s.name == player);
-				FacebookScore mine = new FacebookScore();
-				mine.name = player;
-				mine.pictureUrl = "https://graph.facebook.com/" + player + "/picture";
-				mine.score = score;
-				scores.Add(mine);
+				Friend(player, score);
 			}
 			Post("score", score.ToString());
 		}

@@ -76,6 +76,7 @@ namespace UnityEngine
 			Random.rng = new System.Random(seed);
 			GL.revertBackfacing = false;
 			PlayGameServices.Reset();
+			WWW.hosts.Clear();
 			FacebookAndroid.Reset();
 			TwitterAndroid.Reset();
 			AdMobAndroid.Reset();
@@ -288,6 +289,22 @@ namespace UnityEngine
 					Input.touches[i] = t;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Every WWW request to the host goes to the URL followed by the request's path.
+		/// </summary>
+		public static void Web(string host, string url)
+		{
+			WWW.hosts[host] = url;
+		}
+
+		/// <summary>
+		/// A friend's packed score, which the Facebook plug-in gives back with the player's own.
+		/// </summary>
+		public static void Friend(string name, uint score)
+		{
+			FacebookAndroid.Friend(name, score);
 		}
 
 		public static void Platform(RuntimePlatform platform)
@@ -614,7 +631,7 @@ namespace UnityEngine
 				{
 					routines.Remove(r);
 				}
-				else if (r.frame < Frame && r.owner.gameObject.activeInHierarchy && !(r.wait is WWW && !((WWW)r.wait).isDone) && !r.Advance())
+				else if (r.frame < Frame && r.owner.gameObject.activeInHierarchy && !r.Advance())
 				{
 					routines.Remove(r);
 				}

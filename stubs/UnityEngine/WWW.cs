@@ -1,24 +1,28 @@
 // Stand-in for Unity 4's UnityEngine.WWW: a file:// URL reads the file, an http(s) URL to
-// localhost or 127.0.0.1 is fetched, and any other address fails at once (this machine has no
-// network) without being contacted.
+// localhost or 127.0.0.1 is fetched within the frame, and any other address fails at once (this machine has no
+// network) without being contacted. Host.Web points a named host at a URL on this machine.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
-		readonly Task<byte[]> fetch;
+		internal static readonly Dictionary<string, string> hosts = new Dictionary<string, string>();
 		readonly byte[] bytes;
 		readonly string failure;
 
 		public WWW(string url)
 		{
 			Uri uri;
-			if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && hosts.ContainsKey(uri.Host))
+			{
+				Uri.TryCreate(hosts[uri.Host].TrimEnd('/') + uri.PathAndQuery, UriKind.Absolute, out uri);
+			}
+			if (uri == null)
 			{
 				failure = "Malformed URL: " + url;
 			}
@@ -35,7 +39,14 @@ namespace UnityEngine
 			}
 			else if ((uri.Scheme == "http" || uri.Scheme == "https") && (uri.Host == "localhost" || uri.Host == "127.0.0.1"))
 			{
-				fetch = client.GetByteArrayAsync(uri);
+				try
+				{
+					bytes = client.GetByteArrayAsync(uri).GetAwaiter().GetResult();
+				}
+				catch (Exception e)
+				{
+					failure = e.Message;
+				}
 			}
 			else
 			{
@@ -43,32 +54,22 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return fetch == null || fetch.IsCompleted; } }
+		public bool isDone { get { return true; } }
 
-		public string error
-		{
-			get
-			{
-				if (fetch != null && fetch.IsCompleted && !fetch.IsCompletedSuccessfully)
-				{
-					return fetch.Exception == null ? "Request cancelled" : fetch.Exception.GetBaseException().Message;
-				}
-				return failure;
-			}
-		}
+		public string error { get { return failure; } }
 
 		/// <summary>
-		/// The downloaded bytes, undecoded; null until done or after an error.
+		/// The downloaded bytes, undecoded; null after an error.
 		/// </summary>
 		public Texture2D texture
 		{
 			get
 			{
-				if (!isDone || error != null)
+				if (error != null)
 				{
 					return null;
 				}
-				return new Texture2D(fetch == null ? bytes : fetch.Result);
+				return new Texture2D(bytes);
 			}
 		}
 	}
