@@ -14,38 +14,29 @@ public class CPiece
 	public Vector3 MiddlePos = Vector3.zero;
 	public Vector3 MiddleEuler = Vector3.zero;
 
-	List<Vector3> CPoses = new List<Vector3>();
 	List<Vector3> LPoses = new List<Vector3>();
 	List<Vector3> RPoses = new List<Vector3>();
 	List<Vector3> LMPoses = new List<Vector3>();
 	List<Vector3> RMPoses = new List<Vector3>();
 	List<Vector3> LCPoses = new List<Vector3>();
 	List<Vector3> RCPoses = new List<Vector3>();
-	List<Vector3> LWPoses = new List<Vector3>();
-	List<Vector3> RWPoses = new List<Vector3>();
 	List<Vector3> LFPoses = new List<Vector3>();
 	List<Vector3> RFPoses = new List<Vector3>();
-	List<Vector3> Eulers = new List<Vector3>();
 
 	/// <summary>
-	/// Keeps one step: the centre, the road edges, the outer lane edges, the centre line, the
-	/// white lines, the far field and the heading. The last one added is where the next piece
-	/// starts.
+	/// Keeps one step's strip edges: the road edges, the outer lane edges, the centre line and
+	/// the far field. The last pose added is where the next piece starts.
 	/// </summary>
 	public void AddStepPoses(Vector3 pos, Vector3 lpos, Vector3 rpos, Vector3 lmpos, Vector3 rmpos, Vector3 lcpos, Vector3 rcpos, Vector3 lwpos, Vector3 rwpos, Vector3 lfpos, Vector3 rfpos, Vector3 euler)
 	{
-		CPoses.Add(pos);
 		LPoses.Add(lpos);
 		RPoses.Add(rpos);
 		LMPoses.Add(lmpos);
 		RMPoses.Add(rmpos);
 		LCPoses.Add(lcpos);
 		RCPoses.Add(rcpos);
-		LWPoses.Add(lwpos);
-		RWPoses.Add(rwpos);
 		LFPoses.Add(lfpos);
 		RFPoses.Add(rfpos);
-		Eulers.Add(euler);
 
 		LastPos = pos;
 		LastEuler = euler;

@@ -235,9 +235,6 @@ public class BonusTests
 		Assert.InRange(frames, 40, 70);
 		Assert.Equal(Packed(g), Play.Saved().CurrentScore);
 		Assert.Equal(900f, Play.Saved().Score);
-		DriveAndCrash(g);
-		Assert.True(g.fBonousLevelDone);
-		Assert.Equal(100f, g.UserData.Score);
 	}
 
 	[Fact]

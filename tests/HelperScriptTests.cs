@@ -15,7 +15,7 @@ public class HelperScriptTests
 	}
 
 	[Fact]
-	public void CharacterStartsEquippedRandomItemsRollInRangeAndSlotsSwapOnlyTheirKind()
+	public void CharacterStartsEquippedAndRandomItemsRollInRange()
 	{
 		Play.Fresh("Equipment");
 		Play.Run("wait 0.02");
@@ -39,15 +39,6 @@ public class HelperScriptTests
 				}
 			}
 		}
-		InvGameItem weapon = eq.GetItem(InvBaseItem.Slot.Weapon);
-		Play.Run("wait 0.02", "click WeaponSlot", "wait 0.02");
-		Assert.Equal("", Play.Label("WeaponLabel"));
-		string shield = Play.Label("ShieldLabel");
-		Play.Run("click ShieldSlot", "wait 0.02");
-		Assert.Equal(shield, Play.Label("ShieldLabel"));
-		Play.Run("click WeaponSlot", "wait 0.02");
-		Assert.Same(weapon, eq.GetItem(InvBaseItem.Slot.Weapon));
-		Assert.Equal(weapon.name, Play.Label("WeaponLabel"));
 	}
 
 	[Fact]

@@ -33,8 +33,9 @@ public class ScreensTests
 		Play.Save(d => d.PassedLevel = 1);
 		Host.Load("SelectLevel");
 		List<string> lines = Play.Run("wait 0.1", "send btnPlayClicked", "wait 2");
-		lines.AddRange(Play.Run("load BonousLevel", "wait 0.1"));
-		Assert.Equal(new string[] { "log GoogleAnalytics: screen Main Menu", "log GoogleAnalytics: screen Level1", "log GoogleAnalytics: screen Bonus Level" }, lines.FindAll(l => l.StartsWith("log GoogleAnalytics")));
+		lines.AddRange(Play.Run("load SelectLevel", "wait 0.1", "send btnBonusPlayClick", "wait 1.1"));
+		Assert.DoesNotContain(lines, l => l.StartsWith("error"));
+		Assert.Equal(new string[] { "log GoogleAnalytics: screen Main Menu", "log GoogleAnalytics: screen Level1", "log GoogleAnalytics: screen Main Menu", "log GoogleAnalytics: screen Bonus Level" }, lines.FindAll(l => l.StartsWith("log GoogleAnalytics")));
 	}
 
 	[Fact]

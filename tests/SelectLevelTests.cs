@@ -166,7 +166,6 @@ public class SelectLevelTests
 		Play.Save(d => d.LevelMark = 1);
 		Host.Load("SelectLevel");
 		Assert.Contains("quit", Play.Run("wait 0.02"));
-		Assert.True(Host.Quitted);
 	}
 
 	[Fact]

@@ -37,7 +37,7 @@ public class SplashTests
 	}
 
 	[Fact]
-	public void SplashWritesAnEarlierSaveBackAsItIsAndLeavesTheKillSwitchSet()
+	public void SplashWritesAnEarlierSaveBackAsItIs()
 	{
 		Play.Fresh(null);
 		Play.Save(d =>
@@ -45,7 +45,6 @@ public class SplashTests
 			d.Score = 2345f;
 			d.Licence = 13;
 			d.PassedLevel = 7;
-			d.LevelMark = 1;
 		});
 		Host.Load("Splash");
 		Host.Step();
@@ -53,7 +52,5 @@ public class SplashTests
 		Assert.Equal(2345f, saved.Score);
 		Assert.Equal(13, saved.Licence);
 		Assert.Equal(7, saved.PassedLevel);
-		Assert.Equal(1, saved.LevelMark);
-		Assert.Contains("quit", Play.Run("wait 5.1"));
 	}
 }

@@ -1,8 +1,7 @@
 // Stand-in for the Prime31 Twitter plug-in, only what MyTwitter calls (Prime31.TwitterAndroid,
-// TwitterManager): it logs in a local player, keeps each status posted, and answers a post through
+// TwitterManager): it logs in a local player, logs each status posted, and answers a post through
 // TwitterManager's events on the next frame, as the plug-in would.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Prime31
@@ -16,12 +15,10 @@ namespace Prime31
 	public static class TwitterAndroid
 	{
 		static bool loggedIn;
-		static readonly List<string> statuses = new List<string>();
 
 		internal static void Reset()
 		{
 			loggedIn = false;
-			statuses.Clear();
 			TwitterManager.requestDidFinishEvent = null;
 			TwitterManager.requestDidFailEvent = null;
 		}
@@ -44,10 +41,6 @@ namespace Prime31
 		public static void postStatusUpdate(string status)
 		{
 			bool ok = loggedIn;
-			if (ok)
-			{
-				statuses.Add(status);
-			}
 			Debug.Log("Twitter: " + (ok ? "posted \"" : "refused \"") + status + "\"");
 			Host.Later(delegate
 			{

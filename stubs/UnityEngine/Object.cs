@@ -59,7 +59,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object other) { return ReferenceEquals(this, other); }
 		public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		/// <summary>
 		/// Takes effect at the end of the frame; null does nothing.
@@ -93,10 +92,6 @@ namespace UnityEngine
 		internal bool activeField = true;
 		internal bool inScene;
 		string tagField = "Untagged";
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		/// <summary>
 		/// Joins the current scene, unless the host is making assets.
