@@ -227,8 +227,7 @@ public class Global : MonoBehaviour
 							findvpos.type = false;
 							
 							obj.GetComponent<csVehicleMove1>().findVPos = findvpos;
-							// Buses also get car speeds here, 10 to 170.
-							obj.GetComponent<csVehicleMove1>().curSpeed_h = GetVehicleRandomSpeed_h(true);
+							obj.GetComponent<csVehicleMove1>().curSpeed_h = GetVehicleRandomSpeed_h(false);
 							obj.GetComponent<csVehicleMove1>().fHide = false;
 							
 							hideBusList.RemoveAt(hideCarNum);			// move car to liveCarList

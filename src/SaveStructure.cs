@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Security.Cryptography;
 using System;
+using System.Globalization;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
@@ -64,9 +65,9 @@ public class SaveStructure : ISerializable
             DataPrefix = ecd.GetEncodedData();
             ecd = new csEncodedData(userdata.Password, string.Empty);
             DataSuffix = ecd.GetEncodedData();
-            ecd = new csEncodedData(userdata.Score.ToString(), string.Empty);
+            ecd = new csEncodedData(userdata.Score.ToString(CultureInfo.InvariantCulture), string.Empty);
             Data1 = ecd.GetEncodedData();
-            ecd = new csEncodedData(userdata.Health.ToString(), string.Empty);
+            ecd = new csEncodedData(userdata.Health.ToString(CultureInfo.InvariantCulture), string.Empty);
             Data2 = ecd.GetEncodedData();
             // Example: LevelMark 1, BusType 2, Licence 3, BlackMarks 4 gives ((1*20+2)*20+3)*20+4
             // = 8864.
@@ -77,11 +78,11 @@ public class SaveStructure : ISerializable
             ecd = new csEncodedData(data.ToString(), string.Empty);
             Data3 = ecd.GetEncodedData();
 
-            ecd = new csEncodedData(userdata.RemainScore.ToString(), string.Empty);
+            ecd = new csEncodedData(userdata.RemainScore.ToString(CultureInfo.InvariantCulture), string.Empty);
             Data4 = ecd.GetEncodedData();
-            ecd = new csEncodedData(userdata.CurrentScore.ToString(), string.Empty);
+            ecd = new csEncodedData(userdata.CurrentScore.ToString(CultureInfo.InvariantCulture), string.Empty);
             Data5 = ecd.GetEncodedData();
-            ecd = new csEncodedData(userdata.LastUpdateScore.ToString(), string.Empty);
+            ecd = new csEncodedData(userdata.LastUpdateScore.ToString(CultureInfo.InvariantCulture), string.Empty);
             Data6 = ecd.GetEncodedData();
             
             // Same layout as Data3, with RemainBlackMarks as the highest digit and LastExperience
@@ -143,13 +144,13 @@ public class SaveStructure : ISerializable
             ecd = new csEncodedData(string.Empty, Data1);
             string OriginData = ecd.GetOriginData();
             float fData = 0;
-            if( float.TryParse( OriginData , out fData) == false)
+            if( float.TryParse(OriginData, NumberStyles.Float, CultureInfo.InvariantCulture, out fData) == false)
             fData = 0;
             ret.Score = fData;
             ecd = new csEncodedData(string.Empty, Data2);
             OriginData = ecd.GetOriginData();
             fData = 0;
-            if (float.TryParse(OriginData, out fData) == false)
+            if (float.TryParse(OriginData, NumberStyles.Float, CultureInfo.InvariantCulture, out fData) == false)
                 fData = 0;
             ret.Health = fData;
             
@@ -173,19 +174,19 @@ public class SaveStructure : ISerializable
             ecd = new csEncodedData(string.Empty, Data4);
             OriginData = ecd.GetOriginData();
             fData = 0;
-            if (float.TryParse(OriginData, out fData) == false)
+            if (float.TryParse(OriginData, NumberStyles.Float, CultureInfo.InvariantCulture, out fData) == false)
                 fData = 0;
             ret.RemainScore = fData;
             ecd = new csEncodedData(string.Empty, Data5);
             OriginData = ecd.GetOriginData();
             fData = 0;
-            if (float.TryParse(OriginData, out fData) == false)
+            if (float.TryParse(OriginData, NumberStyles.Float, CultureInfo.InvariantCulture, out fData) == false)
                 fData = 0;
             ret.CurrentScore = fData;
             ecd = new csEncodedData(string.Empty, Data6);
             OriginData = ecd.GetOriginData();
             fData = 0;
-            if (float.TryParse(OriginData, out fData) == false)
+            if (float.TryParse(OriginData, NumberStyles.Float, CultureInfo.InvariantCulture, out fData) == false)
                 fData = 0;
             ret.LastUpdateScore = fData;
             ecd = new csEncodedData(string.Empty, Data7);

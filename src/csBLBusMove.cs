@@ -318,10 +318,8 @@ public class csBLBusMove : MonoBehaviour {
 			}
 
 			Vector3 tempVec = rigidbody.angularVelocity;
-			tempVec.Normalize();
 			// Spin is scaled down as speed approaches about 69.4 m/s (250 km/h). At 30 m/s the
-			// angular speed becomes about 0.57 rad/s, and it never drops below a factor of
-			// 0.1/69.4.
+			// spin keeps about 0.57 of itself, and the factor never drops below 0.1/69.4.
 			rigidbody.angularVelocity = tempVec * (angleSpeedlow/maxAngleVelocity);
 		}
 	}	

@@ -30,7 +30,7 @@ public class csBLMapManager : MonoBehaviour {
 
 		// The pool is built from numbered building prefabs taken round-robin. With 3 prefabs and
 		// 20 slots the numbers run 1,2,3,1,2,3… An empty folder makes the modulo divide by zero.
-		Object[] objs = Resources.LoadAll( "Buildings/RoadSN" );
+		Object[] objs = Resources.LoadAll( "Buildings/BuildingSN" );
 		AllBuildCounts = objs.Length;
 		for ( int i = 0; i < constMaxMapCount; i++ ){
 			int buildno = i % AllBuildCounts + 1;

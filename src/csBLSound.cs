@@ -45,21 +45,21 @@ public class csBLSound : MonoBehaviour {
 	
 		if ( !fSoundOff )
 		{
-			// While braking above 0.1 the brake sound plays; the engine is then stopped in both
-			// branches.
+			// While braking above 0.1 the brake sound plays and the engine is stopped; below it the
+			// engine plays.
 			if ( gValue.Brake > 0.0f )
 			{
 				
 				if ( gValue.curSpeed_s > 0.1f )
 				{
 					SndCtlBrake.Play();
+					SndCtlEngine.Stop();
 				}
 				else
 				{
 					SndCtlBrake.Stop();
 					SndCtlEngine.Play();
 				}
-				SndCtlEngine.Stop();
 			}
 			else
 			{

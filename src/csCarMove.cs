@@ -197,6 +197,8 @@ public class csCarMove : MonoBehaviour
 		// gMoveTimes.
 		if (CalcEnded) {
 			StartCoroutine (CalcVehiclesMoving (Time.deltaTime));
+		} else {
+			CalcVehiclesMoving (Time.deltaTime);
 		}
 	}
 
@@ -283,7 +285,7 @@ public class csCarMove : MonoBehaviour
 			for (int j=0; j<vehicleCount; j++) {
 				GameObject go = (GameObject)CarObjList [j];
 				if (go.tag == cargo.tag && go.transform.position == cargo.transform.position) {
-					break;
+					continue;
 				}
 				Transform FLpos = go.transform.FindChild ("FLPos");
 				Transform FRpos = go.transform.FindChild ("FRPos");
@@ -357,7 +359,7 @@ public class csCarMove : MonoBehaviour
 						// Set while the rectangle is at the origin, then read after the rectangle
 						// is moved back onto the vehicle. The x and z of this world point become
 						// the approach target.
-						calctargetpos.position = new Vector3 (2, verticaldist - 15, 0);
+						calctargetpos.position = new Vector3 (2, 0, verticaldist - 15);
 						tempFRect.position = cargo.transform.FindChild ("CollFLPos").position;
 						tempFRect.eulerAngles = cargo.transform.eulerAngles;
 						if (targetgo) {
@@ -366,7 +368,7 @@ public class csCarMove : MonoBehaviour
 								// curSpeed_h, or the other vehicle's stored EndPos value.
 								vecTempPos = new Vector3 (calctargetpos.position.x, targetgo.GetComponent<csGlobal> ().curSpeed_h, calctargetpos.position.z);
 							} else {
-								vecTempPos = new Vector3 (calctargetpos.position.x, targetgo.transform.FindChild ("EndPos").localScale.y, calctargetpos.position.z);
+								vecTempPos = new Vector3 (calctargetpos.position.x, targetgo.transform.FindChild ("EndPos").localScale.x, calctargetpos.position.z);
 							}
 						}
 					}
@@ -413,7 +415,7 @@ public class csCarMove : MonoBehaviour
 				}
 			}
 			for (int j=0; j<vehicleCount; j++) {
-				GameObject go = (GameObject)BusObjList [j];
+				GameObject go = (GameObject)CarObjList [j];
 				Transform FLpos = go.transform.FindChild ("FLPos");
 				Transform FRpos = go.transform.FindChild ("FRPos");
 				Transform BLpos = go.transform.FindChild ("BLPos");
@@ -442,7 +444,7 @@ public class csCarMove : MonoBehaviour
 			for (int j=0; j<vehicleCount; j++) {
 				GameObject go = (GameObject)BusObjList [j];
 				if (go.tag == busgo.tag && go.transform.position == busgo.transform.position) {
-					break;
+					continue;
 				}
 				Transform FLpos = go.transform.FindChild ("FLPos");
 				Transform FRpos = go.transform.FindChild ("FRPos");
@@ -480,14 +482,14 @@ public class csCarMove : MonoBehaviour
 
 						vecTempPos = new Vector3 (0, 0, 0);
 					} else {
-						calctargetpos.position = new Vector3 (2, verticaldist - 15, 0);
+						calctargetpos.position = new Vector3 (2, 0, verticaldist - 15);
 						tempFRect.position = busgo.transform.FindChild ("CollFLPos").position;
 						tempFRect.eulerAngles = busgo.transform.eulerAngles;
 						if (targetgo) {
 							if (targetgo.tag == "MainBus") {
 								vecTempPos = new Vector3 (calctargetpos.position.x, targetgo.GetComponent<csGlobal> ().curSpeed_h, calctargetpos.position.z);
 							} else {
-								vecTempPos = new Vector3 (calctargetpos.position.x, targetgo.transform.FindChild ("EndPos").localScale.y, calctargetpos.position.z);
+								vecTempPos = new Vector3 (calctargetpos.position.x, targetgo.transform.FindChild ("EndPos").localScale.x, calctargetpos.position.z);
 							
 							}
 						}
@@ -547,9 +549,9 @@ public class csCarMove : MonoBehaviour
 				// m/s², and after 0.1 s the speed is 9.75 m/s.
 				float dist = Mathf.Sqrt ((startpos.x - endpos.x) * (startpos.x - endpos.x) + (startpos.z - endpos.z) * (startpos.z - endpos.z));			//计算前后两点作用距离
 				timedelta = 2 * dist / GetSecondSpeed (endspeed + startspeed);																				//计算角色到达目标的时间
-				// Happens when the start and end speeds sum to zero. The vehicle is then treated
-				// as stopped, which avoids dividing by zero.
-				if (timedelta == 0) {
+				// Infinite when the start and end speeds sum to zero. The vehicle is then treated
+				// as stopped.
+				if (timedelta == 0 || float.IsInfinity (timedelta)) {
 					roundend = true;
 				} else {
 					dec_a_s = GetSecondSpeed (endspeed - startspeed) / timedelta;																				//计算加速度(米/s²)
@@ -594,7 +596,7 @@ public class csCarMove : MonoBehaviour
 			} else {
 				float dist = Mathf.Sqrt ((startpos.x - endpos.x) * (startpos.x - endpos.x) + (startpos.z - endpos.z) * (startpos.z - endpos.z));			//计算前后两点作用距离
 				timedelta = 2 * dist / GetSecondSpeed (endspeed + startspeed);																				//计算角色到达目标的时间
-				if (timedelta == 0) {
+				if (timedelta == 0 || float.IsInfinity (timedelta)) {
 					roundend = true;
 				} else {
 					dec_a_s = GetSecondSpeed (endspeed - startspeed) / timedelta;																				//计算加速度(米/s²)
@@ -606,7 +608,7 @@ public class csCarMove : MonoBehaviour
 					Vector3 tempOffsetpos = moveOffset (startpos, endpos, mv_s, movedtime);
 					go.transform.position = new Vector3 (go.transform.position.x + tempOffsetpos.x, 0, go.transform.position.z + tempOffsetpos.z);
 					Vector3 bvec = go.transform.FindChild ("EndPos").localScale;
-					bvec.x = mv_s;
+					bvec.x = GetHourSpeed (mv_s);
 					go.transform.FindChild ("EndPos").localScale = bvec;
 				}
 			}
@@ -667,7 +669,7 @@ public class csCarMove : MonoBehaviour
 	public float GetRPM_s (float radius, float v_s)											//传入轮子半径和当前速度计算轮子转速
 	{
 		// Spin value passed to Rotate each frame, scaled by Time.deltaTime.
-		return v_s * 60 / 2 * Mathf.PI * radius;
+		return v_s * 60 / (2 * Mathf.PI * radius);
 	}
 
 	/// <summary>

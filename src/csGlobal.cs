@@ -442,7 +442,8 @@ public class csGlobal : MonoBehaviour {
 	{
 		RecordViewStart();
 		UserData.Score+=LevelScore;
-		UserData.PassedLevel ++;
+		if(GameLevel == UserData.PassedLevel)
+			UserData.PassedLevel ++;
 		// PassedLevel is capped at CMaxLevelCount - 1.
 		if(UserData.PassedLevel > ConstValue.CMaxLevelCount-1)
 			UserData.PassedLevel = ConstValue.CMaxLevelCount-1;

@@ -81,6 +81,7 @@ public class CParkMap
 
 				Global.prevcarPosList.Add(vehiclePos);
 			}	
+			UnityEngine.Object.Destroy(posmap);
 		}
 		else
 		{
@@ -132,16 +133,19 @@ public class CParkMap
 
 				Global.nextcarPosList.Add(vehiclePos);
 			}	
+			UnityEngine.Object.Destroy(posmap);
 
 		}
 
 		UnityEngine.Object[] buses = Resources.LoadAll("ParkBuses");
-		// Finds every ParkPos in the scene, so positions from an already loaded map get buses
-		// again too.
+		// Finds every ParkPos in the scene and keeps this map's own, so an already loaded map gets
+		// no buses again.
 		GameObject[] ParkPos = GameObject.FindGameObjectsWithTag("ParkPos");
 
 		for(int n = 0; n<ParkPos.Length; n++)
 		{
+			if(!ParkPos[n].transform.IsChildOf(map.transform) && !ParkPos[n].transform.IsChildOf(parkset.transform))
+				continue;
 			// Bus prefabs are named Bus1..BusN, with N taken from the number of assets under
 			// ParkBuses.
 			int bindex = UnityEngine.Random.Range(0, buses.Length) + 1;

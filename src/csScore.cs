@@ -172,6 +172,7 @@ public class csScore : MonoBehaviour {
 				// 게이지 업 Down
 				gValue.SaveData();
 				gBlood.SmallHealthDown();
+				HardBraking = 0;
 			}
 		} else {
 			HardBraking = 0;
@@ -335,6 +336,7 @@ public class csScore : MonoBehaviour {
 
 		// Scaled by level and licence after the bus bonus, so the bus bonus is multiplied as well.
 		gValue.ParkBonousScore = gValue.ParkBonousScore * (Global.gCurLevel + 1) * gValue.UserData.Licence;
+		Destroy(TestTarget);
 	}
 	
 	/// <summary>

@@ -46,12 +46,12 @@ public class csSound : MonoBehaviour {
 				// 브레이크
 				if(gValue.curSpeed_s > 0.1f) {
 					SndCtlBrake.Play();
+					SndCtlEngine.Stop();
 				} else {
 					SndCtlBrake.Stop();
 					SndCtlEngine.Play();
 				}
 				SndCtlAcceler.Stop();
-				SndCtlEngine.Stop();
 			} else {
 				if(gValue.curSpeed_s > 0) {
 					SndCtlEngine.Play();

@@ -456,7 +456,7 @@ public class csVehicleMove1 : MonoBehaviour
     public float GetRPM_s(float radius, float v_s)
     {
 
-        return ((v_s * 60) / 2) * 3.1415926f * radius;
+        return (v_s * 60) / (2 * 3.1415926f * radius);
     }
 
     private float GetHourSpeed(float secondspeed)

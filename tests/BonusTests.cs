@@ -166,6 +166,16 @@ public class BonusTests
 		Play.Run("mouse 700 144", "wait 0.05", "mouse 576 260", "wait 1");
 		Assert.Equal(-90f, g.curHandleSteer);
 		Assert.Equal(-0.125f, g.curWheelSteer, 3);
+		// Fast with a side off the ground, a small spin is cut, not raised.
+		Play.Run("release", "ground none", "rpm 800");
+		g.rigidbody.angularVelocity = new Vector3(0f, 0.1f, 0f);
+		Play.Run("wait 0.02");
+		Assert.InRange(g.rigidbody.angularVelocity.y, 0.01f, 0.09f);
+		// Held on the brake at rest, the engine plays on at full volume.
+		AudioSource engine = g.GetComponent<csBLSound>().SndEngineGO.audio;
+		Play.Run("ground ROADR", "rpm 0", "key DownArrow", "wait 0.3");
+		Assert.True(engine.isPlaying);
+		Assert.Equal(1f, engine.volume);
 	}
 
 	[Fact]

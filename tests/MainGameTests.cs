@@ -57,6 +57,7 @@ public class MainGameTests
 		Assert.Equal(new Color(1f, 0f, 0f, 1f), ((Material)Resources.Load("SharedMaterial/BusSkin2")).color);
 		Assert.Equal("Level4(Clone)", Global.startMap.parkset.name);
 		Assert.Equal(2, Global.startMap.parkbusArray.Count);
+		Assert.Equal(2, Global.endMap.parkbusArray.Count);
 		Assert.Equal(Global.startMap.GetParkPos(), g.transform.position);
 		Assert.Equal(Global.gRoadManager.curPos.position, Global.endMap.map.transform.position);
 		Assert.Equal(Global.endMap.GetParkPos(), g.MainBusEndPos);
@@ -233,6 +234,11 @@ public class MainGameTests
 		Assert.Equal(0.7f, engine.volume, 3);
 		Play.Run("wait 0.3");
 		Assert.False(engine.isPlaying || accel.isPlaying || brake.isPlaying);
+		// Held on the brake at rest, the engine plays on at full volume.
+		Play.Run("key DownArrow", "wait 0.3");
+		Assert.True(engine.isPlaying && !brake.isPlaying);
+		Assert.Equal(1f, engine.volume);
+		Play.Run("keyup DownArrow");
 		Play.Run("hit BackCar");
 		Assert.True(Bus().GetComponent<csCrashSound>().SndGo.audio.isPlaying);
 	}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -31,16 +32,29 @@ public class SaveTests
 		data.LastExperience = 19;
 		data.PassedLevel = 17;
 
-		new csSaveLoad().CreateXML(data);
-		Assert.True(File.Exists(Path.Combine(dir, "LevelsAsset.unity3d")));
-		csUserData back = new csSaveLoad().LoadXML();
-
-		foreach (System.Reflection.FieldInfo f in typeof(csUserData).GetFields())
+		// Also on a machine that writes decimals with a comma.
+		CultureInfo machine = CultureInfo.CurrentCulture;
+		try
 		{
-			if (f.Name != "fValiable")
+			foreach (string culture in new[] { "en-US", "de-DE" })
 			{
-				Assert.Equal(f.GetValue(data), f.GetValue(back));
+				CultureInfo.CurrentCulture = new CultureInfo(culture);
+				new csSaveLoad().CreateXML(data);
+				Assert.True(File.Exists(Path.Combine(dir, "LevelsAsset.unity3d")));
+				csUserData back = new csSaveLoad().LoadXML();
+
+				foreach (System.Reflection.FieldInfo f in typeof(csUserData).GetFields())
+				{
+					if (f.Name != "fValiable")
+					{
+						Assert.Equal(f.GetValue(data), f.GetValue(back));
+					}
+				}
 			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = machine;
 		}
 	}
 

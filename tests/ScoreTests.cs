@@ -16,11 +16,14 @@ public class ScoreTests
 
 	/// <summary>
 	/// A fresh level driven 3 s on the road scored now, then onto the lot, moved there (self
-	/// space, degrees) from the end spot, stood still for the given seconds and ended by the key.
+	/// space, degrees) from the end spot, stood still for the given seconds and ended by the key,
+	/// with the levels passed before.
 	/// </summary>
-	static csGlobal Finish(string road, Vector3 off, float turn, float park)
+	static csGlobal Finish(string road, Vector3 off, float turn, float park, int passed = 0)
 	{
-		Play.Fresh("MainGame");
+		Play.Fresh(null);
+		Play.Save(d => d.PassedLevel = passed);
+		Host.Load("MainGame");
 		Play.Run("wait 0.5");
 		Global.fRightScore = true;
 		Play.Run("ground " + road, "rpm 100", "wait 3", "ground ParkGround", "place park", "rpm 0");
@@ -98,13 +101,15 @@ public class ScoreTests
 		Play.Run("wait 1.1", "hit ParkBus");
 		health -= 4 * 5.236f * g.constCollW;
 		Assert.Equal(health, Play.Saved().Health, 4);
-		// Braking hard at 47 m/s costs health every frame; after 0.07 the tint and a save.
+		// Braking hard at 47 m/s costs health every frame; each 0.07 of it the tint and a save.
 		Play.Run("rpm 900", "wait 0.1", "key DownArrow", "wait 1");
 		Assert.InRange(g.UserData.Health, health - 0.036f, health - 0.035f);
 		Assert.Equal(new Color(1, 0, 0, 0).ToString(), blood.color.ToString());
 		Play.Run("wait 1");
 		Assert.Equal(new Color(1, 0, 0, 0.24f).ToString(), blood.color.ToString());
 		Assert.Equal(g.UserData.Health, Play.Saved().Health);
+		Play.Run("wait 0.1");
+		Assert.True(Play.Saved().Health > g.UserData.Health);
 		Assert.False(g.fRecordView);
 	}
 
@@ -148,6 +153,9 @@ public class ScoreTests
 		Assert.NotNull(Play.Named("spriteBonousOn"));
 		Assert.Equal(1180f, Play.Saved().Score);
 		Assert.Equal(1, Play.Saved().PassedLevel);
+		// Passed again, a level below the highest reached unlocks none.
+		Finish("ROADR", Vector3.zero, 0, 1.5f, 3);
+		Assert.Equal(3, Play.Saved().PassedLevel);
 	}
 
 	[Fact]

@@ -57,6 +57,7 @@ public class TrafficTests
 			Assert.True(p.fSpwanpos && !v.fHide);
 			Assert.Equal(p.pos, go.transform.position);
 		}
+		Assert.All(Global.liveBusList.Cast<GameObject>(), go => Assert.InRange(go.GetComponent<csVehicleMove1>().curSpeed_h, 10f, 110f));
 		Assert.Equal(new[] { -1, 0, 1 }, Global.liveCarList.Cast<GameObject>().Select(go => go.GetComponent<csVehicleMove1>().findVPos.mapnum).Distinct().OrderBy(m => m));
 		csVehicleMove1 car = Move(Global.liveCarList, 0);
 		Vector3 start = car.transform.position;

@@ -88,6 +88,11 @@ namespace UnityEngine
 			}
 		}
 
+		public bool IsChildOf(Transform parent)
+		{
+			return this == parent || (!(parentField is null) && parentField.IsChildOf(parent));
+		}
+
 		internal Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = localPositionField + localRotationField * Vector3.Scale(localScaleField, point);
