@@ -181,8 +181,8 @@ public class GLeaderboard : MonoBehaviour
 	// do the next action after singing in
 	static void OnNextAction()
 	{
-		// nextAction is not cleared before the retry; SubmitScore and ShowAllLeaderboards take the
-		// signed-in branch when the retry happens.
+		// The submit is cleared before its retry, so a later sign-in does not send it again;
+		// ShowAllLeaderboards clears its own in the signed-in branch.
 		if (nextAction == NEXTACTION_NONE)
 		{
 			return;
@@ -190,6 +190,7 @@ public class GLeaderboard : MonoBehaviour
 		
 		if (nextAction == NEXTACTION_SUBMIT)
 		{
+			nextAction = NEXTACTION_NONE;
 			SubmitScore(leaderboardID, Score);
 		}
 		else if (nextAction == NEXTACTION_SHOW)

@@ -45,6 +45,12 @@ public class MyAdMobManager : MonoBehaviour
 
     public static void CreateBannerBottom()
     {
+        if (!fInited)
+        {
+            Init();
+        }
+
+        fBannerCreated = true;
         AdMobAndroid.createBanner("ca-app-pub-0000000000000000/0000000000", AdMobAndroidAd.smartBanner, AdMobAdPlacement.BottomCenter);
     }
 
@@ -74,6 +80,7 @@ public class MyAdMobManager : MonoBehaviour
     public static void DestroyBanner()
     {
         AdMobAndroid.destroyBanner();
+        fBannerCreated = false;
     }
 
     public static void RefreshAD()

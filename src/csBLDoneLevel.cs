@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Results screen. It loads the save in Start and writes it back only in btnExitClicked.
@@ -26,6 +27,7 @@ public class csBLDoneLevel : MonoBehaviour {
 	bool fGButtonProcess;
 
 	float processingTime;
+	float gProcessingTime;
 
 	int nextLicence;
 
@@ -176,17 +178,18 @@ public class csBLDoneLevel : MonoBehaviour {
 				{
 					lblSocialResult.text = ButtonState + "Failed!";
 				}
-				SetAllButtonEnable();
+				if(!fButtonProcess)
+					SetAllButtonEnable();
 				lblSocialResult.alpha = 1f;
 				transform.FindChild("SpriteProgress").gameObject.SetActive(false);
 			}
 			else
 			{
-				processingTime += Time.deltaTime;
-				if(processingTime >= ConstValue.SocialMaxTime)
+				gProcessingTime += Time.deltaTime;
+				if(gProcessingTime >= ConstValue.SocialMaxTime)
 				{
 					fGButtonProcess = false;
-					processingTime = 0f;
+					gProcessingTime = 0f;
 					GLeaderboard.fProcessing = false;
 					GLeaderboard.fProcessSuccess = false;
 					lblSocialResult.text = "Try again!";
@@ -194,7 +197,7 @@ public class csBLDoneLevel : MonoBehaviour {
 				}
 				else
 				{
-					int i = (int)(ConstValue.SocialMaxTime - processingTime);
+					int i = (int)(ConstValue.SocialMaxTime - gProcessingTime);
 					lblSocialResult.text = i.ToString();
 					lblSocialResult.alpha = 1f;
 				}
@@ -295,7 +298,7 @@ public class csBLDoneLevel : MonoBehaviour {
 			if(fGButtonProcess)
 				return ;
 			fGButtonProcess = true;
-			processingTime = 0f;
+			gProcessingTime = 0f;
 			ButtonState = "Submitting to Google Leaderboard ";
 			
 			string strData = string.Empty;
@@ -304,7 +307,7 @@ public class csBLDoneLevel : MonoBehaviour {
 			// Fraction digits are padded on the left to three, so 12.5 gives SkillSpeed 5 and "12"
 			// + "005" = 12005. More than three fraction digits are kept unpadded. A sum too large
 			// for int becomes 0.
-			strData = UserData.CurrentScore.ToString();
+			strData = UserData.CurrentScore.ToString(CultureInfo.InvariantCulture);
 			string[] strData2s = strData.Split(new char[]{'.'});
 			strData = strData2s[0];
 			strData2 = "0";

@@ -23,7 +23,7 @@ public class csBLMotorController : MonoBehaviour {
 			// nothing.
 			touchArea = new Rect( 0, Screen.height * 0.6f, Screen.width * 0.2f, Screen.height * 0.4f ); // at left down.
 		}else{
-			touchArea = new Rect( Screen.width * 0.8f, Screen.height * 0.6f, Screen.width * 0.1f, Screen.height * 0.4f ); // at right down.
+			touchArea = new Rect( Screen.width * 0.8f, Screen.height * 0.6f, Screen.width * 0.2f, Screen.height * 0.4f ); // at right down.
 		}
 	}
 

@@ -22,6 +22,7 @@ public class csBLSocialManager : MonoBehaviour {
 	bool fGButtonProcess;
 	
 	float processingTime;
+	float gProcessingTime;
 	// Use this for initialization
 	void Start () {
 		btnInvite = transform.FindChild("btnBLInvite").GetComponent<UIButton>();
@@ -128,30 +129,31 @@ public class csBLSocialManager : MonoBehaviour {
 				{
 					lblSocialResult.text = ButtonState + "Failed!";
 				}
-				SetAllButtonEnable();
+				if(!fButtonProcess)
+					SetAllButtonEnable();
 				
 				lblSocialResult.alpha = 1.0f;
 				transform.FindChild("SpriteProgress").gameObject.SetActive(false);
 			}
 			else
 			{
-				// processingTime is shared with the Facebook branch, so a click on either kind
-				// restarts the count for both.
-				processingTime = processingTime + Time.deltaTime;
-				if ( processingTime >= ConstValue.SocialMaxTime )
+				// The submit counts its own time, apart from the Facebook branch.
+				gProcessingTime = gProcessingTime + Time.deltaTime;
+				if ( gProcessingTime >= ConstValue.SocialMaxTime )
 				{
 					fGButtonProcess = false;
-					processingTime = 0.0f;
+					gProcessingTime = 0.0f;
 					GLeaderboard.fProcessing = false;
 					GLeaderboard.fProcessSuccess = false;
 					
 					lblSocialResult.text = "Try again!";
-					SetAllButtonEnable();
+					if(!fButtonProcess)
+						SetAllButtonEnable();
 					transform.FindChild("SpriteProgress").gameObject.SetActive(false);
 				}
 				else
 				{
-					int leftSec = (int) (ConstValue.SocialMaxTime - processingTime);
+					int leftSec = (int) (ConstValue.SocialMaxTime - gProcessingTime);
 					lblSocialResult.text = leftSec.ToString();
 					lblSocialResult.alpha = 1.0f;
 				}
@@ -256,7 +258,7 @@ public class csBLSocialManager : MonoBehaviour {
 		if ( fGButtonProcess )
 			return;
 		fGButtonProcess = true;
-		processingTime = 0.0f;
+		gProcessingTime = 0.0f;
 		ButtonState = "Submitting to Google Leaderboard ";
 		int temp1 = (int)gValue.ResultScore;
 		transform.FindChild("SpriteProgress").gameObject.SetActive(true);

@@ -156,7 +156,7 @@ public class csCamera : MonoBehaviour {
 		camRectBackL_R = new Rect(0,0.7f,0.15f,0.3f);
 		camRectBackR_R = new Rect(0.85f,0.7f,0.15f,0.3f);
 		camRectRTR = new Rect(0.75f,0.8f,0.1f,0.2f);
-		camRectLTR = new Rect(0.9f,0.6f,0.1f,0.1f);
+		camRectLTR = new Rect(0,0.8f,0.1f,0.2f);
 		
 		camRectMain_L = new Rect(0.1f,0,0.9f,1);
 		camRectBackL_L = new Rect(0.1f,0,0.25f,0.5f);
@@ -379,6 +379,7 @@ public class csCamera : MonoBehaviour {
             BackR.enabled = true;
             TopViewCam.enabled = false;
             RecordCam.enabled = false;
+            NGUIcam.enabled = false;
             
             BoardNGUICam.enabled = true;
         }
@@ -413,6 +414,7 @@ public class csCamera : MonoBehaviour {
             HeadBack.enabled = false;
             TopViewCam.enabled = false;
             RecordCam.enabled = false;
+            NGUIcam.enabled = false;
             BoardNGUICam.enabled = true;
             
         }

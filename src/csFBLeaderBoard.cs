@@ -243,6 +243,11 @@ public class csFBLeaderBoard : MonoBehaviour {
             }
             yield return null; 
         }
+        // A failed download keeps the placeholder sprite.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            yield break;
+        }
         GameObject obj = (GameObject)itemList[userCount];
         Material newmat = new Material( Shader.Find("Unlit/Transparent Colored"));
         newmat.mainTexture = www.texture;

@@ -144,12 +144,14 @@ public class csHandleController : MonoBehaviour {
 								}
 					 		}
 						}
-						if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+					}
+					// The release check runs even in the dead zone, so a finger lifted there lets
+					// the wheel go.
+					if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+					{
+						if(gValue.HandleId ==touch.fingerId)
 						{
-							if(gValue.HandleId ==touch.fingerId)
-							{
-								gValue.HandleId = -1;
-							}
+							gValue.HandleId = -1;
 						}
 					}
 				}

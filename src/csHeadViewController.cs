@@ -65,8 +65,9 @@ public class csHeadViewController : MonoBehaviour
 					Touch touch = Input.GetTouch(i);
 					curPos = ScreenToGUIPoint(touch.position);
 
-					// Only the first finger to enter the area is tracked until it is released.
-					if(touchArea.Contains(curPos) && gValue.HeadViewId == -1)
+					// Only a finger that comes down in the area is tracked, the first until it is
+					// released.
+					if(touchArea.Contains(curPos) && gValue.HeadViewId == -1 && touch.phase == TouchPhase.Began)
 					{
 						gValue.HeadViewId = gValue.Reg_HeadViewId(touch.fingerId);
 					}

@@ -22,6 +22,7 @@ public class csSocialManager : MonoBehaviour {
 	private bool		fButtonProcess = false;
 	private bool		fGButtonProcess = false;
 	private float		processingTime = 0;					// 소셜처리중일경우 처리시간을 체크
+	private float		gProcessingTime = 0;
 	private string 		ButtonState = string.Empty;
 	
 	void Start()
@@ -104,8 +105,8 @@ public class csSocialManager : MonoBehaviour {
 			}
 		}
 		
-		// Google submissions have their own flag but share processingTime and ButtonState with the
-		// Facebook actions.
+		// Google submissions have their own flag and time but share ButtonState with the Facebook
+		// actions.
 		if(fGButtonProcess) {
 			// 처리가 끝났으면
 			if(GLeaderboard.fProcessing == false) {
@@ -116,7 +117,8 @@ public class csSocialManager : MonoBehaviour {
 					lblSocialResult.text = ButtonState + "Failed!";
 				}
 				
-				SetAllButtonEnable();
+				if(!fButtonProcess)
+					SetAllButtonEnable();
 				
 				lblSocialResult.alpha = 1f;
 				transform.FindChild("SpriteProgress").gameObject.SetActive(false);
@@ -124,19 +126,20 @@ public class csSocialManager : MonoBehaviour {
 			
 			// 처리중이면
 			else {
-				processingTime += Time.deltaTime;
+				gProcessingTime += Time.deltaTime;
 				
 				// 설정시간을 넘으면
-				if(processingTime >= ConstValue.SocialMaxTime) {
+				if(gProcessingTime >= ConstValue.SocialMaxTime) {
 					fGButtonProcess = false;
-					processingTime = 0;
+					gProcessingTime = 0;
 					GLeaderboard.fProcessing = false;
 					GLeaderboard.fProcessSuccess = false;
 					lblSocialResult.text = "Try again!";
-					SetAllButtonEnable();
+					if(!fButtonProcess)
+						SetAllButtonEnable();
 					transform.FindChild("SpriteProgress").gameObject.SetActive(false);
 				} else {
-					int tmpTime = (int)(ConstValue.SocialMaxTime - processingTime);
+					int tmpTime = (int)(ConstValue.SocialMaxTime - gProcessingTime);
 					lblSocialResult.text = tmpTime.ToString();
 					lblSocialResult.alpha = 1f;
 				}
@@ -289,7 +292,7 @@ public class csSocialManager : MonoBehaviour {
 		
 		// 처리중으로 만든다.
 		fGButtonProcess = true;
-		processingTime = 0;
+		gProcessingTime = 0;
 		ButtonState = "Submitting to Google Leaderboard ";
 		
 		int passScore = (int)gValue.LevelScore;

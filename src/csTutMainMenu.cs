@@ -94,7 +94,10 @@ public class csTutMainMenu : MonoBehaviour {
 		UserData = cSaveLoad.LoadXML();
 		
 		if(false==UserData.fValiable)
+		{
 			Application.Quit();
+			return;
+		}
 		
 		// 최소 처리
 		float iscore = UserData.Score + UserData.Health * 100f;

@@ -156,6 +156,8 @@ public class BonusTests
 		Assert.True(g.curBackLight);
 		Play.Run("keyup DownArrow", "mouse 1050 180", "wait 0.1");
 		Assert.Equal(0.5f, g.Brake, 3);
+		Play.Run("release", "wait 0.02", "mouse 1270 180", "wait 0.1");
+		Assert.Equal(0.5f, g.Brake, 3);
 
 		Play.Run("release", "rpm 100", "mouse 1200 450", "wait 0.1", "mouse 1200 350", "wait 0.1", "release", "wait 0.1");
 		Assert.False(g.fIsForward);

@@ -127,6 +127,9 @@ public class MainGameTests
 		Assert.Equal(0f, g.curWheelSteer);
 		Play.Run("mouse 676 144", "wait 0.02", "mouse 476 144", "wait 0.02");
 		Assert.Equal(0f, g.curHandleSteer);
+		// A finger lifted in the wheel's centre lets it go too, while another finger stays down.
+		Play.Run("release", "platform Android", "touch 1 676 144", "wait 0.02", "touch 1 576 244", "touch 2 100 100", "wait 0.02", "touch 1 576 150", "wait 0.02", "lift 1", "wait 0.02");
+		Assert.Equal(-1, g.HandleId);
 	}
 
 	[Fact]
@@ -184,6 +187,7 @@ public class MainGameTests
 		Play.Fresh("MainGame");
 		Play.Run("wait 0.1", "mouse 300 500", "wait 0.04", "mouse 600 520", "wait 0.04", "release", "wait 0.04");
 		csCamera c = Bus().GetComponent<csCamera>();
+		Assert.Equal(new Rect(0f, 0.8f, 0.1f, 0.2f), c.LeftTop.rect);
 		Assert.True(c.Right.enabled && c.BackL.enabled && c.Forward.enabled);
 		Assert.False(c.Left.enabled || c.BackR.enabled);
 		Play.Run("mouse 400 450", "wait 0.04", "mouse 410 600", "wait 0.04", "release", "wait 0.04");

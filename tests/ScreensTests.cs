@@ -16,6 +16,13 @@ public class ScreensTests
 		Assert.Contains("log AdMob: banner refreshed", Play.Run("load SelectLevel", "wait 1"));
 		Assert.Contains("log AdMob: banner hidden", Play.Run("load MainGame", "wait 1"));
 		Assert.Contains("log AdMob: banner shown", Play.Run("send btnKeyClicked", "wait 0.1"));
+		// A destroyed banner is made again when shown, and a bottom one hides as the top one does.
+		MyAdMobManager.DestroyBanner();
+		MyAdMobManager.ShowBanner();
+		MyAdMobManager.DestroyBanner();
+		MyAdMobManager.CreateBannerBottom();
+		MyAdMobManager.HideBanner();
+		Assert.Equal(new string[] { "log AdMob: banner destroyed", "log AdMob: banner created at TopLeft", "log AdMob: banner destroyed", "log AdMob: banner created at BottomCenter", "log AdMob: banner hidden" }, Host.TakeEvents().FindAll(l => l.StartsWith("log AdMob")));
 
 		// The handlers are attached once however often Init runs; a failed interstitial gives back
 		// one show.

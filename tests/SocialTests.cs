@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -124,6 +125,12 @@ public class SocialTests
 		lines = Play.Run("send btnGSubmitScoreClick", "wait 0.1");
 		Assert.Contains("log PlayGameServices: score 12005 for LEADERBOARD_ID_LEVEL_0", lines);
 		Assert.Contains("log PlayGameServices: score 5 for LEADERBOARD_ID_BONUS", lines);
+		// The same on a machine that writes decimals with a comma.
+		CultureInfo machine = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		lines = Play.Run("send btnGSubmitScoreClick", "wait 0.1");
+		CultureInfo.CurrentCulture = machine;
+		Assert.Contains("log PlayGameServices: score 12005 for LEADERBOARD_ID_LEVEL_0", lines);
 
 		// Best 12.5 and next licence 2: 1200000 + 20000 + 100.
 		GameFacebook.Avaliable = true;
