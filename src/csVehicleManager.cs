@@ -604,9 +604,8 @@ public class csVehicleManager : MonoBehaviour
     public float GetRPM_s(float radius, float v_s)
     {
 
-        // Not a true rpm: 10 m/s with radius 0.5 gives 10*60/2*3.1415926*0.5 ≈ 471, used directly
-        // as degrees per second for mesh spin.
-        return ((v_s * 60) / 2) * 3.1415926f * radius;
+        // Revolutions per minute: 10 m/s with radius 0.5 gives 10*60/(2*3.1415926*0.5) ≈ 191.
+        return (v_s * 60) / (2 * 3.1415926f * radius);
     }
 
     private float GetHourSpeed(float secondspeed)
