@@ -439,6 +439,9 @@ public class csBLGlobal : MonoBehaviour {
 			fNewRecord = true;
 			UserData.LastUpdateScore = ResultScore;
 			UserData.Licence = ConstValue.GetLicence(ResultScore);
+			// 19 is the largest Licence that fits in one base-20 digit of Data3.
+			if(UserData.Licence > 19)
+				UserData.Licence = 19;
 		}
 
 		SaveData();

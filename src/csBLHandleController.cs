@@ -118,14 +118,14 @@ public class csBLHandleController : MonoBehaviour {
 								}
 							}
 						}
+					}
 					    // Ending or cancelling the steering finger frees the slot even if that
-					    // touch is outside the wheel area.
+					    // touch is outside the wheel area or in its centre.
 					    if ( touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled ){
 							if ( gValue.HandleId == touch.fingerId ){
 								gValue.HandleId = -1;
 							}
 						}
-					}
 				}
 			}
 

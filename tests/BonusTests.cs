@@ -178,6 +178,9 @@ public class BonusTests
 		Play.Run("ground ROADR", "rpm 0", "key DownArrow", "wait 0.3");
 		Assert.True(engine.isPlaying);
 		Assert.Equal(1f, engine.volume);
+		// A finger lifted in the wheel's centre lets it go too, while another finger stays down.
+		Play.Run("keyup DownArrow", "platform Android", "touch 1 676 144", "wait 0.02", "touch 1 576 244", "touch 2 100 100", "wait 0.02", "touch 1 576 150", "wait 0.02", "lift 1", "wait 0.02");
+		Assert.Equal(-1, g.HandleId);
 	}
 
 	[Fact]
@@ -292,6 +295,18 @@ public class BonusTests
 		Assert.Equal("5000", Play.Label("lblLastScore"));
 		Assert.Contains("level SelectLevel", Play.Run("send btnExitClick"));
 		Assert.Equal(Packed(g), Play.Saved().CurrentScore);
+		// A best past 19000 gets the top licence the save holds, and the bus stays.
+		Play.Fresh(null);
+		Play.Save(d => d.BusType = 1);
+		Global.fBonusMode = true;
+		Host.Load("BonousLevel");
+		Play.Run("wait 0.1");
+		g = Bus();
+		g.ResultScore = 20000f;
+		g.fBonousLevelDone = true;
+		Play.Run("wait 0.1");
+		Assert.Equal(19, Play.Saved().Licence);
+		Assert.Equal(1, Play.Saved().BusType);
 	}
 
 	[Fact]
