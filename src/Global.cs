@@ -286,7 +286,6 @@ public class Global : MonoBehaviour
 	// Get Next Onstandby vpos's posnum
 	public static FindVPos GetNextFindVPos(FindVPos curFindVPos)
 	{
-		VehicleVPos ret = new VehicleVPos();
 		FindVPos CurFindVPos = new FindVPos();
 		CurFindVPos.mapnum = curFindVPos.mapnum;
 		CurFindVPos.posnum = curFindVPos.posnum;
@@ -429,7 +428,7 @@ public class Global : MonoBehaviour
 		for (int i = 0; i < liveCarList.Count; i++)
 		{
 			GameObject Vehicle = (GameObject)liveCarList[i];
-			(Vehicle.GetComponent<csVehicleMove1>().findVPos.mapnum)--;
+			Vehicle.GetComponent<csVehicleMove1>().findVPos.mapnum--;
 			
 			// A vehicle already at -1 would fall to -2, so it is held at -1.
 			if (Vehicle.GetComponent<csVehicleMove1>().findVPos.mapnum < -1)
@@ -441,7 +440,7 @@ public class Global : MonoBehaviour
 		for (int i = 0; i < liveBusList.Count; i++)
 		{
 			GameObject Vehicle = (GameObject)liveBusList[i];
-			(Vehicle.GetComponent<csVehicleMove1>().findVPos.mapnum)--;
+			Vehicle.GetComponent<csVehicleMove1>().findVPos.mapnum--;
 			
 			if (Vehicle.GetComponent<csVehicleMove1>().findVPos.mapnum < -1)
 			{
@@ -531,22 +530,16 @@ public class Global : MonoBehaviour
 	
 	public static float GetRandomMaxScoreTime()
 	{
-		int curspeed = 1;
-		curspeed = UnityEngine.Random.Range(1, 6);
-		return curspeed*5f;
+		return UnityEngine.Random.Range(1, 6)*5f;
 	}
 	
 	
 	// Get Random Acceler
 	public static int GetRandomAcceler()
 	{
-		int count = 0;
-		
 		// The integer max is excluded, so 11 gives -10 to 10, and the result is -100 to 100 in
 		// steps of 10, matching CMinAcceler and CMaxAcceler.
-		count = UnityEngine.Random.Range(-10, 11);								// -10 ~ 10
-		
-		return count*10;
+		return UnityEngine.Random.Range(-10, 11)*10;
 	}
 	
 	public static int GetRandomAdjustCount()

@@ -17,11 +17,11 @@ public class MyAdMobManager : MonoBehaviour
         if (fInited) return;
 
         fInited = true;
-        AdMobAndroidManager.receivedAdEvent += new System.Action(ADSuccess);
-        AdMobAndroidManager.failedToReceiveAdEvent += new System.Action<string>(ADFailed);
+        AdMobAndroidManager.receivedAdEvent += ADSuccess;
+        AdMobAndroidManager.failedToReceiveAdEvent += ADFailed;
 
-        AdMobAndroidManager.interstitialReceivedAdEvent += new System.Action(InterstitialRecievedSuccess);
-        AdMobAndroidManager.interstitialFailedToReceiveAdEvent += new System.Action<string>(InterstitialFailedToReceivAdEvent);
+        AdMobAndroidManager.interstitialReceivedAdEvent += InterstitialRecievedSuccess;
+        AdMobAndroidManager.interstitialFailedToReceiveAdEvent += InterstitialFailedToReceivAdEvent;
     }
 
     public static bool fBannerCreated;

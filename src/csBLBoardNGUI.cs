@@ -58,8 +58,7 @@ public class csBLBoardNGUI : MonoBehaviour {
 		MainBusGO = null;
 		
 		csSaveLoad mySaveLoad = new csSaveLoad();
-		csUserData userData;		
-		userData = mySaveLoad.LoadXML();
+		csUserData userData = mySaveLoad.LoadXML();
 		
 		spriteHealthBarTe = transform.FindChild("spriteHealthBarTe");
 		spriteHealthBar = transform.FindChild("spriteHealthBar");			
@@ -107,8 +106,7 @@ public class csBLBoardNGUI : MonoBehaviour {
 	void InitMainBus()
 	{
 		csSaveLoad mySaveLoad = new csSaveLoad();
-		csUserData userData;		
-		userData = mySaveLoad.LoadXML();
+		csUserData userData = mySaveLoad.LoadXML();
 		
 		string curbusType = (userData.BusType+1).ToString();
 		// BusType is zero-based while prefab names start at 1, so BusType 0 loads
@@ -224,7 +222,6 @@ public class csBLBoardNGUI : MonoBehaviour {
 		lblResultScore.text = result.ToString();
 		lblScoreSpeed.text = string.Format("{0:F2}", gValue.ScoreSpeed);
 			
-		int score = (int)gValue.UserData.Score;
 		SetRemainScore();		
 		
 		if(Global.fRightScore)

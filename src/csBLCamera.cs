@@ -124,17 +124,12 @@ public class csBLCamera : MonoBehaviour
 		// at this point to be found and turned off.
 		for (int i = 0; i < Camera.allCameras.Length; i++) 
 		{ 
-			string stGID = Camera.allCameras[i].gameObject.tag;
-
 			if (Camera.allCameras[i].gameObject.tag == "tagNGUICam") 
 			{
 				NGUIcam = Camera.allCameras[i];
 				NGUIcam.enabled = false;
 			}
 		}
-
-		float sW = Screen.width;
-		float sH = Screen.height;
 
 		// Viewport rects are normalized 0..1 with the origin at the bottom-left. In the right-hand
 		// layout the main view takes the left 90% and leaves a 10% strip on the right.
@@ -239,7 +234,6 @@ public class csBLCamera : MonoBehaviour
 	float Interpolate(float xVar , float xMin, float xMax, float yMin, float yMax) {
 		// Linear remap of xVar from [xMin,xMax] to [yMin,yMax]. It divides by zero when xMin
 		// equals xMax, so a zero Screen.height would yield NaN or infinity.
-		float yTemp = (xVar - xMin) / (xMax - xMin) * (yMax - yMin) + yMin;
-		return (float) yTemp;
+		return (xVar - xMin) / (xMax - xMin) * (yMax - yMin) + yMin;
 	}
 }

@@ -137,7 +137,6 @@ public class csBLDirectController : MonoBehaviour {
 		return new Vector2(input.x, Interpolate(input.y, Screen.height, 0, 0, Screen.height));
 	}
 	float Interpolate(float xVar , float xMin, float xMax, float yMin, float yMax) {
-		float yTemp = (xVar - xMin) / (xMax - xMin) * (yMax - yMin) + yMin;
-		return (float) yTemp;
+		return (xVar - xMin) / (xMax - xMin) * (yMax - yMin) + yMin;
 	}
 }

@@ -76,7 +76,6 @@ public class csBLEngineController : MonoBehaviour {
 	}
 	
 	float Interpolate(float xVar , float xMin, float xMax, float yMin, float yMax) {
-		float yTemp = (xVar - xMin) / (xMax - xMin) * (yMax - yMin) + yMin;
-		return (float) yTemp;
+		return (xVar - xMin) / (xMax - xMin) * (yMax - yMin) + yMin;
 	}
 }

@@ -260,7 +260,6 @@ public class csBLSocialManager : MonoBehaviour {
 		fGButtonProcess = true;
 		gProcessingTime = 0.0f;
 		ButtonState = "Submitting to Google Leaderboard ";
-		int temp1 = (int)gValue.ResultScore;
 		transform.FindChild("SpriteProgress").gameObject.SetActive(true);
 		
 		

@@ -120,8 +120,6 @@ public class csCamera : MonoBehaviour {
         // If a tag is missing, its field keeps its inspector value.
         foreach (Camera cam in Camera.allCameras)
         {
-            string tag = cam.gameObject.tag;
-
             if (cam.gameObject.tag == "tagRecCam")
             {
                 RecordCam = cam;
@@ -146,9 +144,6 @@ public class csCamera : MonoBehaviour {
         
         // The NGUI camera starts off and is switched on only in record view.
         NGUIcam.enabled = false;
-		
-		float width = Screen.width;
-		float height = Screen.height;
 		
 		// Viewport rects are normalized from 0 to 1. The _R set leaves the rightmost 10% of the
 		// screen free, and the _L set leaves the leftmost 10% free, where the controls sit.

@@ -67,8 +67,7 @@ public class csCarMove : MonoBehaviour
 		gValue = GetComponent<csGlobal> ();
 		vehicleCount = gValue.VehicleCount;							//获取车辆数量
 		vehicleCount = 5;
-		GameObject[] mgos;
-		mgos = GameObject.FindGameObjectsWithTag ("MainBus");		//获取大客车
+		GameObject[] mgos = GameObject.FindGameObjectsWithTag ("MainBus");		//获取大客车
 		if (mgos.Length > 0) {
 			MainBusGO = mgos [0];
 		}
@@ -182,7 +181,7 @@ public class csCarMove : MonoBehaviour
 				tempgo2.transform.FindChild ("EndPos").localScale = new Vector3 (preendpos, afterendpos, i2);
 			}
 		}
-		GameObject tempcolrect = (GameObject)Instantiate (Resources.Load ("CollitionRect/ForwardRect"), new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+		GameObject tempcolrect = Instantiate (Resources.Load ("CollitionRect/ForwardRect"), new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
 		tempFRect = tempcolrect.transform;
 		VehiclesInited = true;
 	}
@@ -679,7 +678,7 @@ public class csCarMove : MonoBehaviour
 	/// <param name="secondspeed">Secondspeed.</param>
 	float GetHourSpeed (float secondspeed)										//传入每秒速度(米/s)，返回每小时速度(km/h)
 	{
-		return (float)(secondspeed * 3.6f);
+		return secondspeed * 3.6f;
 	}
 
 	/// <summary>
@@ -687,7 +686,7 @@ public class csCarMove : MonoBehaviour
 	/// </summary>
 	float GetSecondSpeed (float hourspeed)										//传入角色每小时速度，返回每秒速度(米/s)
 	{
-		return (float)(hourspeed) / 3.6f;
+		return hourspeed / 3.6f;
 	}
 
 	/// <summary>
@@ -699,13 +698,9 @@ public class csCarMove : MonoBehaviour
 	/// <param name="go">Go.</param>
 	public bool ReachTarget (Vector3 startpos, Vector3 endpos, GameObject go, float curV_s)
 	{
-		Vector3 targetVec;
-		targetVec = new Vector3 ();
-		targetVec = endpos - startpos;
+		Vector3 targetVec = endpos - startpos;
 		targetVec.Normalize ();
-		Vector3 tarVec;
-		tarVec = new Vector3 ();
-		tarVec = endpos - go.transform.position;
+		Vector3 tarVec = endpos - go.transform.position;
 		tarVec.Normalize ();
 		// The vehicle sits exactly on the end in x/z.
 		if (tarVec.x == 0 && tarVec.z == 0) {
@@ -781,11 +776,10 @@ public class csCarMove : MonoBehaviour
 	/// <param name="V_s">V_s.</param>
 	Vector3 moveOffset (Vector3 start, Vector3 target, float V_s, float movedtime)
 	{
-		Vector3 offsetpos = new Vector3 (0, 0, 0);
 		// Distance moved this step is speed times time, along the start-to-target direction. Equal
 		// points give a zero offset.
 		float tempdis = V_s * movedtime;
-		offsetpos = target - start;
+		Vector3 offsetpos = target - start;
 		offsetpos.Normalize ();
 		offsetpos *= tempdis;
 		return offsetpos;

@@ -81,7 +81,6 @@ public class csHandleController : MonoBehaviour {
 		if(gValue.fRecordViewStarted)
 			return;
 			
-		float rotValue = 0;
 		// Mobild device	
 		if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)		
 		{

@@ -822,10 +822,9 @@ public class csPieceRoad : MonoBehaviour
 		targetPos.localPosition = this.defaultStep;
     	targetPos.localEulerAngles = this.zeroEuler;
 			
-		float stepA = 0;
-		stepA = (Mathf.Atan (PosProperty.Cstep / (PosProperty.sideR)));
+		float stepA = Mathf.Atan (PosProperty.Cstep / PosProperty.sideR);
 
-		stepA = (stepA / 3.1415926535f) * 360;
+		stepA = (stepA / Mathf.PI) * 360;
 
 
 		targetEuler.y = stepA;

@@ -292,7 +292,6 @@ public class csScore : MonoBehaviour {
 
 		// Cars turned more than 45 degrees from the slot direction fail, even when all four wheels
 		// are inside the box.
-		float tmpEuler = Vector3.Angle(TestTargetTr.forward, Target0.forward);
 		if(Vector3.Angle(TestTargetTr.forward, Target0.forward) > 45f) {
 			fCollide = false;
 		}

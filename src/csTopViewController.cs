@@ -72,6 +72,6 @@ public class csTopViewController : MonoBehaviour
 	
 	private float Interpolate( float xVar, float xMin, float xMax, float yMin, float yMax )
 	{
-		return (float)((((float)(xVar - xMin) / (float)(xMax - xMin)) * (float)(yMax - yMin)) + yMin);
+		return (xVar - xMin) / (xMax - xMin) * (yMax - yMin) + yMin;
 	}
 }

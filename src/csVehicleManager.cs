@@ -99,10 +99,10 @@ public class csVehicleManager : MonoBehaviour
 
         // The paths must match the bus prefab hierarchy exactly; a missing child makes the later
         // dereference throw here.
-        FL_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_FL/Wheel_FL_Collider").transform.collider as WheelCollider; ;
-        FR_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_FR/Wheel_FR_Collider").transform.collider as WheelCollider; ;
-        BL_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_BL/Wheel_BL_Collider").transform.collider as WheelCollider; ;
-        BR_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_BR/Wheel_BR_Collider").transform.collider as WheelCollider; ;
+        FL_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_FL/Wheel_FL_Collider").collider as WheelCollider;
+        FR_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_FR/Wheel_FR_Collider").collider as WheelCollider;
+        BL_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_BL/Wheel_BL_Collider").collider as WheelCollider;
+        BR_Wheel = MainBusGO.transform.FindChild("Wheel/Wheel_BR/Wheel_BR_Collider").collider as WheelCollider;
 
         FL_Pos = MainBusGO.transform.FindChild("Wheel/Wheel_FL/Wheel_FL_Collider");
         FR_Pos = MainBusGO.transform.FindChild("Wheel/Wheel_FR/Wheel_FR_Collider");
@@ -149,7 +149,7 @@ public class csVehicleManager : MonoBehaviour
         {
             // Random.Range with ints excludes the max, so randnum is 1..Length; prefabs must be
             // named Bus1..BusN with no gaps, or Instantiate gets null.
-            int randnum = (int)UnityEngine.Random.Range(0, list1.Length) + 1;
+            int randnum = UnityEngine.Random.Range(0, list1.Length) + 1;
 
 
             GameObject tempgo = Instantiate(Resources.Load("BackBuses/Bus" + randnum.ToString())) as GameObject;
@@ -158,7 +158,7 @@ public class csVehicleManager : MonoBehaviour
             tempgo.GetComponent<csVehicleMove1>().Hide();
             Global.hideBusList.Add(tempgo);
 
-            randnum = (int)UnityEngine.Random.Range(0, list2.Length) + 1;
+            randnum = UnityEngine.Random.Range(0, list2.Length) + 1;
 
 
 

@@ -407,13 +407,11 @@ public class csVehicleMove1 : MonoBehaviour
     private float EulerOffset(Transform start, Transform target, float V, float deltatime)
     {
 
-        float ret = 0;
-
         start.position = Vector3.zero;
         target.position = Vector3.zero;
 
 
-        float tempEulerOffset = (target.localEulerAngles.y );
+        float tempEulerOffset = target.localEulerAngles.y;
 
         if (tempEulerOffset > 180)
         {
@@ -424,9 +422,7 @@ public class csVehicleMove1 : MonoBehaviour
             tempEulerOffset += 360;
         }
 
-        ret = tempEulerOffset * (V * 0.13f) * deltatime;
-
-        return ret;
+        return tempEulerOffset * (V * 0.13f) * deltatime;
     }
 
     private Vector3 moveOffset(Vector3 start, Vector3 target, float V, float deltatime)
