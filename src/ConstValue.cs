@@ -110,19 +110,19 @@ public class ConstValue
 	public static string GetLicenceSpriteName(int licence)
 	{
 		
-		if (licence <= 0)
+		if (licence <= LearnerLicence)
 		{
 			return "learner";
 		}
-		else if (licence == 1)
+		else if (licence == BeginnerLicnece)
 		{
 			return "champion3";
 		}
-		else if (licence == 5)
+		else if (licence == AmateurLicence)
 		{
 			return "champion2";
 		}
-		else if (licence == 9)
+		else if (licence == ProLicence)
 		{
 			return "champion1";
 		}

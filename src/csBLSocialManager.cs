@@ -177,7 +177,7 @@ public class csBLSocialManager : MonoBehaviour {
 		}
 		
 		// The tweet shares the same score as the Facebook wall post, ResultScore.
-		MyTwitter.PostToWall(20, (int)gValue.ResultScore);
+		MyTwitter.PostToWall(ConstValue.CMaxLevelCount, (int)gValue.ResultScore);
 	}
 	
 	void btnFBLoginClick()
@@ -245,7 +245,7 @@ public class csBLSocialManager : MonoBehaviour {
 		ButtonState = "Posting score... ";
 		SetAllButtonDisable();
 		transform.FindChild("SpriteProgress").gameObject.SetActive(true);
-		GameFacebook.PostScoreToWall(20, (int)gValue.ResultScore);
+		GameFacebook.PostScoreToWall(ConstValue.CMaxLevelCount, (int)gValue.ResultScore);
 	}
 	void btnSubmitFacebookClick()
 	{

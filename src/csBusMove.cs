@@ -91,7 +91,7 @@ public class csBusMove : MonoBehaviour {
         // Ground speed from the front-left wheel: circumference times revolutions per minute,
         // divided by 60. With radius 0.5 and 600 rpm that is 2 * 3.1415927 * 0.5 * 600 / 60 =
         // about 31.4 units per second. Abs keeps it positive when reversing.
-        gValue.curSpeed_s = Mathf.Abs(FL_Wheel.radius * 2 * 3.1415927f * FL_Wheel.rpm / 60);
+        gValue.curSpeed_s = Mathf.Abs(FL_Wheel.radius * 2 * Mathf.PI * FL_Wheel.rpm / 60);
         
         float maxspeed;
         if( gValue.fIsForward )

@@ -715,7 +715,7 @@ public class csCarMove : MonoBehaviour
 			Vector3 v3_1 = go.transform.position;
 			Vector3 v3_2 = endpos;
 			dist = Mathf.Sqrt ((v3_1.x - v3_2.x) * (v3_1.x - v3_2.x) + (v3_1.z - v3_2.z) * (v3_1.z - v3_2.z));
-			if (dist < 0.01f) {
+			if (dist < ConstValue.neardist) {
 
 				return true;
 			}

@@ -69,7 +69,7 @@ public class csNGUI : MonoBehaviour
 		{
 			lblResult.color = new Color(0,0,1,1);
 			// Five or more black marks show the lost-licence message instead of plain failure.
-			if(gValue.UserData.BlackMarks >= 5)
+			if(gValue.UserData.BlackMarks >= ConstValue.CMaxBlackMarks)
 				lblResult.text = "You lost licence!";
 			else
 				lblResult.text = "Failed";

@@ -89,8 +89,8 @@ public class csSelectPanel : MonoBehaviour {
 		// 1 and score to at least 500.
 		UserData.Health = 1;
 		UserData.BlackMarks = 0;
-		if ( UserData.Licence < 1 )
-			UserData.Licence = 1;	// 최소한 땡땡이 무면허 정도는 보장 함.
+		if ( UserData.Licence < ConstValue.BeginnerLicnece )
+			UserData.Licence = ConstValue.BeginnerLicnece;	// 최소한 땡땡이 무면허 정도는 보장 함.
 
 		if ( UserData.Score < 500 )
 			UserData.Score = 500f;
@@ -317,7 +317,7 @@ public class csSelectPanel : MonoBehaviour {
 		spriteColor.spriteName = "color" + Global.gColor;
 
 		// 현재 level 에 따른 레벨명 추가. 
-		if ( Global.gCurLevel < 20 )
+		if ( Global.gCurLevel < ConstValue.CMaxLevelCount )
 			lblLevel.text = (Global.gCurLevel+1).ToString ();
 
 		else
@@ -351,7 +351,7 @@ public class csSelectPanel : MonoBehaviour {
 
 		// Type1 , Type2 버스를 구입해서 사용 중일 때 면허의 척도를 파악해서 허용처리 하자.
 		// 허용되지 않은 경우
-		if ( UserData.BusType == 1 && UserData.Licence < 5 )
+		if ( UserData.BusType == 1 && UserData.Licence < ConstValue.AmateurLicence )
 		{
 			// Bus type 1 needs licence 5 and type 2 needs licence 9, the same limits SetBusLock
 			// shows. This runs after the score check, so its setting of btnBonusPlay is the one
@@ -359,7 +359,7 @@ public class csSelectPanel : MonoBehaviour {
 			btnPlay.isEnabled = false;
 			btnBonusPlay.isEnabled = false;
 		}
-		else if ( UserData.BusType == 2 && UserData.Licence < 9 )
+		else if ( UserData.BusType == 2 && UserData.Licence < ConstValue.ProLicence )
 		{
 			btnPlay.isEnabled = false;
 			btnBonusPlay.isEnabled = false;
@@ -392,7 +392,7 @@ public class csSelectPanel : MonoBehaviour {
 		else if ( UserData.BusType == 1 )
 		{
 			// 허용되지 않은 경우
-			if ( UserData.Licence < 5 )
+			if ( UserData.Licence < ConstValue.AmateurLicence )
 			{
 				// 락표시
 				spriteLockedMark.alpha = 1;
@@ -422,7 +422,7 @@ public class csSelectPanel : MonoBehaviour {
 		else if ( UserData.BusType == 2 )
 		{
 			// 허용되지 않은 경우
-			if ( UserData.Licence < 9 )
+			if ( UserData.Licence < ConstValue.ProLicence )
 			{
 				// 락표시
 				spriteLockedMark.alpha = 1;

@@ -109,7 +109,7 @@ public class csTutMainMenu : MonoBehaviour {
 			cSaveLoad.CreateXML(UserData);
 		}
 		
-		if ( UserData.BlackMarks >= 5 )
+		if ( UserData.BlackMarks >= ConstValue.CMaxBlackMarks )
 		{
 			UserData.BlackMarks = 0;
 			UserData.Licence = ConstValue.LearnerLicence;
