@@ -140,45 +140,45 @@ public class csCarMove : MonoBehaviour
 		// The initial EndPos encoding is localScale = (start speed in km/h taken from the spawn
 		// point's y, turn code of the next point, next index), and localPosition = the next
 		// point's world position, whose y is read as the target speed.
-		float preendpos = 0;
-		float afterendpos = 0;
+		float startspeed = 0;
+		float turncode = 0;
 		for (int i=0; i<vehicleCount; i++) {
-			GameObject tempgo = (GameObject)CarObjList [i];
-			int posnum = (int)CarPosNumList [i];
+			GameObject cargo = (GameObject)CarObjList [i];
+			int carposnum = (int)CarPosNumList [i];
 			foreach (GameObject go in goCarPos) {
-				// The next index is posnum + 1. For the last point this index has no matching
+				// The next index is carposnum + 1. For the last point this index has no matching
 				// object, so only the scale is written.
-				int i2 = posnum + 1;
-				if ((int)go.transform.localScale.z == posnum) {
-					tempgo.transform.position = new Vector3 (go.transform.position.x, 0, go.transform.position.z);
-					tempgo.transform.eulerAngles = new Vector3 (0, go.transform.eulerAngles.y, 0);
-					preendpos = go.transform.position.y;
+				int nextnum = carposnum + 1;
+				if ((int)go.transform.localScale.z == carposnum) {
+					cargo.transform.position = new Vector3 (go.transform.position.x, 0, go.transform.position.z);
+					cargo.transform.eulerAngles = new Vector3 (0, go.transform.eulerAngles.y, 0);
+					startspeed = go.transform.position.y;
 				}
-				if ((int)go.transform.localScale.z == posnum + 1) {
-					tempgo.transform.FindChild ("EndPos").localPosition = go.transform.position;
-					tempgo.transform.FindChild ("EndPos").localEulerAngles = go.transform.eulerAngles;
-					afterendpos = go.transform.localScale.y;
+				if ((int)go.transform.localScale.z == carposnum + 1) {
+					cargo.transform.FindChild ("EndPos").localPosition = go.transform.position;
+					cargo.transform.FindChild ("EndPos").localEulerAngles = go.transform.eulerAngles;
+					turncode = go.transform.localScale.y;
 				}
 				// This runs for every route point. The stored scale takes its final values from
 				// whichever points matched.
-				tempgo.transform.FindChild ("EndPos").localScale = new Vector3 (preendpos, afterendpos, i2);
+				cargo.transform.FindChild ("EndPos").localScale = new Vector3 (startspeed, turncode, nextnum);
 			}
 
-			GameObject tempgo2 = (GameObject)BusObjList [i];
-			int posnum2 = (int)BusPosNumList [i];
+			GameObject busgo = (GameObject)BusObjList [i];
+			int busposnum = (int)BusPosNumList [i];
 			foreach (GameObject go in goBusPos) {
-				int i2 = posnum2 + 1;
-				if ((int)go.transform.localScale.z == posnum2) {
-					tempgo2.transform.position = new Vector3 (go.transform.position.x, 0, go.transform.position.z);
-					tempgo2.transform.eulerAngles = new Vector3 (0, go.transform.eulerAngles.y, 0);
-					preendpos = go.transform.position.y;
+				int nextnum = busposnum + 1;
+				if ((int)go.transform.localScale.z == busposnum) {
+					busgo.transform.position = new Vector3 (go.transform.position.x, 0, go.transform.position.z);
+					busgo.transform.eulerAngles = new Vector3 (0, go.transform.eulerAngles.y, 0);
+					startspeed = go.transform.position.y;
 				}
-				if ((int)go.transform.localScale.z == posnum2 + 1) {
-					tempgo2.transform.FindChild ("EndPos").localPosition = go.transform.position;
-					tempgo2.transform.FindChild ("EndPos").localEulerAngles = go.transform.eulerAngles;
-					afterendpos = go.transform.localScale.y;
+				if ((int)go.transform.localScale.z == busposnum + 1) {
+					busgo.transform.FindChild ("EndPos").localPosition = go.transform.position;
+					busgo.transform.FindChild ("EndPos").localEulerAngles = go.transform.eulerAngles;
+					turncode = go.transform.localScale.y;
 				}
-				tempgo2.transform.FindChild ("EndPos").localScale = new Vector3 (preendpos, afterendpos, i2);
+				busgo.transform.FindChild ("EndPos").localScale = new Vector3 (startspeed, turncode, nextnum);
 			}
 		}
 		GameObject tempcolrect = Instantiate (Resources.Load ("CollitionRect/ForwardRect"), new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
@@ -517,17 +517,17 @@ public class csCarMove : MonoBehaviour
 	/// </summary>
 	void CalcAndMoveVehicle (GameObject go, float movedtime)
 	{
-		bool roundend = false;
+		bool brakeLightOn = false;
 		float mv_s = 0;
-		float acc_a_s = 0;
-		float dec_a_s = 0;
-		float mvrad = go.transform.eulerAngles.y;
+		float startv_s = 0;
+		float acc_s = 0;
+		float mvangle = go.transform.eulerAngles.y;
 		Vector3 TempPos = go.transform.FindChild ("TempPos").localPosition;
 		Vector3 tempgoposv2 = new Vector3 (TempPos.x, 0, TempPos.z);
 		Vector3 vecgopos = new Vector3 (go.transform.position.x, 0, go.transform.position.z);
 		// The stop marker written by MoveVehicles.
 		if (vecgopos == tempgoposv2) {
-			roundend = true;
+			brakeLightOn = true;
 		} else if (TempPos == new Vector3 (0, 0, 0)) {					//暂时位置为原点
 			Vector3 startpos = new Vector3 (go.transform.position.x, 0, go.transform.position.z);
 			float startspeed = go.transform.FindChild ("EndPos").localScale.x;
@@ -535,44 +535,44 @@ public class csCarMove : MonoBehaviour
 			float endspeed = endpos.y;
 			endpos.y = 0;
 			int nextnum = (int)go.transform.FindChild ("EndPos").localScale.z;
-			mvrad = go.transform.FindChild ("EndPos").localEulerAngles.y;											//获取目标位置的朝向角度
+			mvangle = go.transform.FindChild ("EndPos").localEulerAngles.y;											//获取目标位置的朝向角度
 			int rotDirect = (int)go.transform.FindChild ("EndPos").localScale.y - 1;								//获取旋转方向
 
-			float timedelta = 0;
-			float disncrease = 0;
+			float traveltime = 0;
+			float turnRate = 0;
 			if (startpos == endpos) {
-				roundend = true;
+				brakeLightOn = true;
 			} else {
 				// Constant-acceleration model: travel time = distance / average speed. Example: 36
 				// km/h = 10 m/s down to 0 over 20 m gives t = 2*20/10 = 4 s, a = -10/4 = -2.5
 				// m/s², and after 0.1 s the speed is 9.75 m/s.
 				float dist = Mathf.Sqrt ((startpos.x - endpos.x) * (startpos.x - endpos.x) + (startpos.z - endpos.z) * (startpos.z - endpos.z));			//计算前后两点作用距离
-				timedelta = 2 * dist / GetSecondSpeed (endspeed + startspeed);																				//计算角色到达目标的时间
+				traveltime = 2 * dist / GetSecondSpeed (endspeed + startspeed);																				//计算角色到达目标的时间
 				// Infinite when the start and end speeds sum to zero. The vehicle is then treated
 				// as stopped.
-				if (timedelta == 0 || float.IsInfinity (timedelta)) {
-					roundend = true;
+				if (traveltime == 0 || float.IsInfinity (traveltime)) {
+					brakeLightOn = true;
 				} else {
-					dec_a_s = GetSecondSpeed (endspeed - startspeed) / timedelta;																				//计算加速度(米/s²)
-					acc_a_s = GetSecondSpeed (startspeed);
+					acc_s = GetSecondSpeed (endspeed - startspeed) / traveltime;																				//计算加速度(米/s²)
+					startv_s = GetSecondSpeed (startspeed);
 					// Target1 is only a scratch transform here, used to build a forward vector at
 					// the destination heading.
 					Transform targetT = tempFRect.FindChild ("Target1");
 					targetT.position = new Vector3 (0, 0, 0);
-					targetT.eulerAngles = new Vector3 (0, mvrad, 0);
-					float a1 = Vector3.Angle (go.transform.forward, targetT.forward);
+					targetT.eulerAngles = new Vector3 (0, mvangle, 0);
+					float turnAngle = Vector3.Angle (go.transform.forward, targetT.forward);
 					// Turn rate spreads the whole heading change over the travel time. The sign
 					// comes from the turn code: -1, 0 or 1.
-					disncrease = a1 / timedelta;
-					disncrease *= rotDirect;
+					turnRate = turnAngle / traveltime;
+					turnRate *= rotDirect;
 			
-					mv_s = dec_a_s * movedtime + acc_a_s;
+					mv_s = acc_s * movedtime + startv_s;
 					if (mv_s > GetSecondSpeed (endspeed)) {
-						roundend = true;
+						brakeLightOn = true;
 					}
 					Vector3 tempOffsetpos = moveOffset (startpos, endpos, mv_s, movedtime);
 					go.transform.position = new Vector3 (go.transform.position.x + tempOffsetpos.x, 0, go.transform.position.z + tempOffsetpos.z);
-					float angleoffset = disncrease * movedtime;
+					float angleoffset = turnRate * movedtime;
 					go.transform.eulerAngles = new Vector3 (0, go.transform.eulerAngles.y + angleoffset, 0);
 					// Writes the new speed back in km/h with the turn code and next index
 					// unchanged, so the next step starts from it.
@@ -589,20 +589,20 @@ public class csCarMove : MonoBehaviour
 			Vector3 endpos = go.transform.FindChild ("TempPos").localPosition;
 			float endspeed = endpos.y;
 			endpos.y = 0;
-			float timedelta = 0;
+			float traveltime = 0;
 			if (startpos == endpos) {
-				roundend = true;
+				brakeLightOn = true;
 			} else {
 				float dist = Mathf.Sqrt ((startpos.x - endpos.x) * (startpos.x - endpos.x) + (startpos.z - endpos.z) * (startpos.z - endpos.z));			//计算前后两点作用距离
-				timedelta = 2 * dist / GetSecondSpeed (endspeed + startspeed);																				//计算角色到达目标的时间
-				if (timedelta == 0 || float.IsInfinity (timedelta)) {
-					roundend = true;
+				traveltime = 2 * dist / GetSecondSpeed (endspeed + startspeed);																				//计算角色到达目标的时间
+				if (traveltime == 0 || float.IsInfinity (traveltime)) {
+					brakeLightOn = true;
 				} else {
-					dec_a_s = GetSecondSpeed (endspeed - startspeed) / timedelta;																				//计算加速度(米/s²)
-					acc_a_s = GetSecondSpeed (startspeed);
-					mv_s = dec_a_s * movedtime + acc_a_s;
+					acc_s = GetSecondSpeed (endspeed - startspeed) / traveltime;																				//计算加速度(米/s²)
+					startv_s = GetSecondSpeed (startspeed);
+					mv_s = acc_s * movedtime + startv_s;
 					if (mv_s > GetSecondSpeed (endspeed)) {
-						roundend = true;
+						brakeLightOn = true;
 					}
 					Vector3 tempOffsetpos = moveOffset (startpos, endpos, mv_s, movedtime);
 					go.transform.position = new Vector3 (go.transform.position.x + tempOffsetpos.x, 0, go.transform.position.z + tempOffsetpos.z);
@@ -612,15 +612,15 @@ public class csCarMove : MonoBehaviour
 				}
 			}
 		}
-		// Front wheels point along mvrad. That is the vehicle's own yaw except when it follows the
+		// Front wheels point along mvangle. That is the vehicle's own yaw except when it follows the
 		// route, where it is the heading at the next point.
-		go.transform.FindChild ("Wheel_FL").eulerAngles = new Vector3 (0, mvrad, 0);
-		go.transform.FindChild ("Wheel_FR").eulerAngles = new Vector3 (0, mvrad, 0);
+		go.transform.FindChild ("Wheel_FL").eulerAngles = new Vector3 (0, mvangle, 0);
+		go.transform.FindChild ("Wheel_FR").eulerAngles = new Vector3 (0, mvangle, 0);
 		go.transform.FindChild ("Wheel_FL/Wheel_FL_Mesh").Rotate (GetRPM_s (wheelRadius, mv_s) * Time.deltaTime, 0, 0);
 		go.transform.FindChild ("Wheel_FR/Wheel_FR_Mesh").Rotate (GetRPM_s (wheelRadius, mv_s) * Time.deltaTime, 0, 0);
 		go.transform.FindChild ("Wheel_BL_Mesh").Rotate (GetRPM_s (wheelRadius, mv_s) * Time.deltaTime, 0, 0);
 		go.transform.FindChild ("Wheel_BR_Mesh").Rotate (GetRPM_s (wheelRadius, mv_s) * Time.deltaTime, 0, 0);
-		if (roundend) {
+		if (brakeLightOn) {
 			go.transform.FindChild ("BackLightL").gameObject.SetActive (true);
 			go.transform.FindChild ("BackLightR").gameObject.SetActive (true);
 			go.transform.FindChild ("BackLightR1").gameObject.SetActive (true);
@@ -712,9 +712,9 @@ public class csCarMove : MonoBehaviour
 
 		if (curV_s < 0.01f) {
 			float dist;
-			Vector3 v3_1 = go.transform.position;
-			Vector3 v3_2 = endpos;
-			dist = Mathf.Sqrt ((v3_1.x - v3_2.x) * (v3_1.x - v3_2.x) + (v3_1.z - v3_2.z) * (v3_1.z - v3_2.z));
+			Vector3 gopos = go.transform.position;
+			Vector3 topos = endpos;
+			dist = Mathf.Sqrt ((gopos.x - topos.x) * (gopos.x - topos.x) + (gopos.z - topos.z) * (gopos.z - topos.z));
 			if (dist < ConstValue.neardist) {
 
 				return true;
@@ -792,10 +792,10 @@ public class csCarMove : MonoBehaviour
 	float GetToEndDistance (GameObject go)
 	{
 		Transform gotargetRT = go.transform.FindChild ("EndPos");
-		Vector3 v3_1 = go.transform.position;
-		Vector3 v3_2 = gotargetRT.localPosition;
-		v3_2.y = 0;
-		return Mathf.Sqrt ((v3_1.x - v3_2.x) * (v3_1.x - v3_2.x) + (v3_1.z - v3_2.z) * (v3_1.z - v3_2.z));
+		Vector3 gopos = go.transform.position;
+		Vector3 topos = gotargetRT.localPosition;
+		topos.y = 0;
+		return Mathf.Sqrt ((gopos.x - topos.x) * (gopos.x - topos.x) + (gopos.z - topos.z) * (gopos.z - topos.z));
 	}
 
 	void MyThread ()
