@@ -11,8 +11,8 @@ public class AntiRollBar : MonoBehaviour {
 	private WheelCollider WheelRCollider;
 
 	void Start() {
-        WheelLCollider = (WheelL.collider as WheelCollider);
-        WheelRCollider = (WheelR.collider as WheelCollider);
+        WheelLCollider = WheelL.collider as WheelCollider;
+        WheelRCollider = WheelR.collider as WheelCollider;
 	}
 	
 	// Update is called once per frame
@@ -21,23 +21,23 @@ public class AntiRollBar : MonoBehaviour {
 	}
 
 	void FixedUpdate() {
-		WheelHit WheelHit;
+		WheelHit hit;
 		float TravelL = 1.0f;
 		float TravelR = 1.0f;
 
 		// The right wheel's spring stiffness is used as the bar strength for both sides.
 		float AntiRollForce = WheelRCollider.suspensionSpring.spring;
 
-		bool groundedL= WheelLCollider.GetGroundHit(out WheelHit);
+		bool groundedL= WheelLCollider.GetGroundHit(out hit);
 		if (groundedL) {
 			// Travel is 0 when the suspension is fully compressed and 1 when fully extended; an
 			// airborne wheel keeps 1.
-			TravelL= (-WheelL.InverseTransformPoint(WheelHit.point).y - WheelLCollider.radius) / WheelLCollider.suspensionDistance;
+			TravelL= (-WheelL.InverseTransformPoint(hit.point).y - WheelLCollider.radius) / WheelLCollider.suspensionDistance;
 		}
 		
-		bool groundedR= WheelRCollider.GetGroundHit(out WheelHit);
+		bool groundedR= WheelRCollider.GetGroundHit(out hit);
 		if (groundedR) {
-			TravelR= (-WheelR.InverseTransformPoint(WheelHit.point).y - WheelRCollider.radius) / WheelRCollider.suspensionDistance;
+			TravelR= (-WheelR.InverseTransformPoint(hit.point).y - WheelRCollider.radius) / WheelRCollider.suspensionDistance;
 		}
 
 		// Example: TravelL 0.2 and TravelR 0.6 with spring 20000 gives -8000, pulling the right

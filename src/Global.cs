@@ -218,8 +218,8 @@ public class Global : MonoBehaviour
 					{
 						if (hideBusList.Count > 0)
 						{
-							int hideCarNum = UnityEngine.Random.Range(0, hideBusList.Count);
-							GameObject obj = (GameObject)hideBusList[hideCarNum];
+							int hideBusNum = UnityEngine.Random.Range(0, hideBusList.Count);
+							GameObject obj = (GameObject)hideBusList[hideBusNum];
 							
 							FindVPos findvpos = new FindVPos();
 							findvpos.mapnum = mapnum;
@@ -230,7 +230,7 @@ public class Global : MonoBehaviour
 							obj.GetComponent<csVehicleMove1>().curSpeed_h = GetVehicleRandomSpeed_h(false);
 							obj.GetComponent<csVehicleMove1>().fHide = false;
 							
-							hideBusList.RemoveAt(hideCarNum);			// move car to liveCarList
+							hideBusList.RemoveAt(hideBusNum);			// move bus to liveBusList
 							liveBusList.Add(obj);
 							
 							// Place Car
@@ -286,10 +286,10 @@ public class Global : MonoBehaviour
 	// Get Next Onstandby vpos's posnum
 	public static FindVPos GetNextFindVPos(FindVPos curFindVPos)
 	{
-		FindVPos CurFindVPos = new FindVPos();
-		CurFindVPos.mapnum = curFindVPos.mapnum;
-		CurFindVPos.posnum = curFindVPos.posnum;
-		CurFindVPos.type = curFindVPos.type;
+		FindVPos nextFindVPos = new FindVPos();
+		nextFindVPos.mapnum = curFindVPos.mapnum;
+		nextFindVPos.posnum = curFindVPos.posnum;
+		nextFindVPos.type = curFindVPos.type;
 		
 		if (curFindVPos.type)		// is car
 		{
@@ -297,39 +297,39 @@ public class Global : MonoBehaviour
 			{
 				if (curFindVPos.posnum >= prevcarPosList.Count-1)
 				{
-					CurFindVPos.mapnum = 0;
-					CurFindVPos.posnum = 0;
+					nextFindVPos.mapnum = 0;
+					nextFindVPos.posnum = 0;
 				}
 				else
 				{
-					CurFindVPos.mapnum = curFindVPos.mapnum;
-					CurFindVPos.posnum = curFindVPos.posnum+1;
+					nextFindVPos.mapnum = curFindVPos.mapnum;
+					nextFindVPos.posnum = curFindVPos.posnum+1;
 				}
 			}
 			else if (curFindVPos.mapnum > 0)
 			{
 				if (curFindVPos.posnum >= nextcarPosList.Count-1)
 				{
-					CurFindVPos.mapnum = -1;
-					CurFindVPos.posnum = 0;
+					nextFindVPos.mapnum = -1;
+					nextFindVPos.posnum = 0;
 				}
 				else
 				{
-					CurFindVPos.mapnum = curFindVPos.mapnum;
-					CurFindVPos.posnum = curFindVPos.posnum+1;
+					nextFindVPos.mapnum = curFindVPos.mapnum;
+					nextFindVPos.posnum = curFindVPos.posnum+1;
 				}
 			}
 			else if (curFindVPos.mapnum == 0)
 			{
 				if (curFindVPos.posnum >= curcarPosList.Count-1)
 				{
-					CurFindVPos.mapnum = 1;
-					CurFindVPos.posnum = 0;
+					nextFindVPos.mapnum = 1;
+					nextFindVPos.posnum = 0;
 				}
 				else
 				{
-					CurFindVPos.mapnum = curFindVPos.mapnum;
-					CurFindVPos.posnum = curFindVPos.posnum+1;
+					nextFindVPos.mapnum = curFindVPos.mapnum;
+					nextFindVPos.posnum = curFindVPos.posnum+1;
 				}
 			}
 		}
@@ -339,13 +339,13 @@ public class Global : MonoBehaviour
 			{
 				if (curFindVPos.posnum >= prevbusPosList.Count-1)
 				{
-					CurFindVPos.mapnum = 0;
-					CurFindVPos.posnum = 0;
+					nextFindVPos.mapnum = 0;
+					nextFindVPos.posnum = 0;
 				}
 				else
 				{
-					CurFindVPos.mapnum = curFindVPos.mapnum;
-					CurFindVPos.posnum = curFindVPos.posnum+1;
+					nextFindVPos.mapnum = curFindVPos.mapnum;
+					nextFindVPos.posnum = curFindVPos.posnum+1;
 				}
 			}
 			else if (curFindVPos.mapnum > 0)
@@ -354,28 +354,28 @@ public class Global : MonoBehaviour
 				if (curFindVPos.posnum >= nextbusPosList.Count-1)
 				{
 					
-					CurFindVPos.mapnum = -1;
-					CurFindVPos.posnum = 0;
+					nextFindVPos.mapnum = -1;
+					nextFindVPos.posnum = 0;
 				}
 				else
 				{
-					CurFindVPos.mapnum = curFindVPos.mapnum;
-					CurFindVPos.posnum = curFindVPos.posnum+1;
+					nextFindVPos.mapnum = curFindVPos.mapnum;
+					nextFindVPos.posnum = curFindVPos.posnum+1;
 				}
 			}
 			else if (curFindVPos.posnum >= curbusPosList.Count-1)
 			{
-				CurFindVPos.mapnum = 1;
-				CurFindVPos.posnum = 0;
+				nextFindVPos.mapnum = 1;
+				nextFindVPos.posnum = 0;
 			}
 			else
 			{
-				CurFindVPos.mapnum = curFindVPos.mapnum;
-				CurFindVPos.posnum = curFindVPos.posnum+1;
+				nextFindVPos.mapnum = curFindVPos.mapnum;
+				nextFindVPos.posnum = curFindVPos.posnum+1;
 			}
 		}
 		
-		return CurFindVPos;
+		return nextFindVPos;
 	}
 	
 	// Refresh all Vehicls

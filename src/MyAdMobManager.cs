@@ -99,7 +99,7 @@ public class MyAdMobManager : MonoBehaviour
 
     }
 
-    public static void ADFailed(string empty)
+    public static void ADFailed(string error)
     {
 
     }

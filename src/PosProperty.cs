@@ -125,23 +125,21 @@ public class PosProperty
 	}
 	
 	// Getside Cos Car
-	public static void GetShortCos(int flag)
+	public static void GetShortCos(int sideLOR)
 	{
-		GetLongCos(flag);
+		GetLongCos(sideLOR);
 	}
 	
 	// Getside Cos Car
-	public static void GetMiddleCos(int flag)
+	public static void GetMiddleCos(int sideLOR)
 	{
-		GetLongCos(flag);
+		GetLongCos(sideLOR);
 	}
 	
 	// Getside Cos Car
-	public static void GetLongCos(int flag)
+	public static void GetLongCos(int sideLOR)
 	{
-		// in this function flag is it is a start Point
-		
-		if (flag == 0)				// no sidecos
+		if (sideLOR == 0)				// no sidecos
 		{
 			return;
 		}

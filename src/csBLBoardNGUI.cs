@@ -15,10 +15,10 @@ public class csBLBoardNGUI : MonoBehaviour {
 	private Transform spriteRoadMark;
 	private Transform spriteLeftRoad;
 	private Transform spriteRightRoad;	
+	private GameObject spriteDirectionBarF;
+	private GameObject spriteDirectionBarB;
 	private GameObject spriteForward;
 	private GameObject spriteBack;
-	private GameObject spriteForward1;
-	private GameObject spriteBack1;
 	
 	private UISprite spriteLicence;
 	private UILabel lblLicence;	
@@ -62,10 +62,10 @@ public class csBLBoardNGUI : MonoBehaviour {
 		
 		spriteHealthBarTe = transform.FindChild("spriteHealthBarTe");
 		spriteHealthBar = transform.FindChild("spriteHealthBar");			
-		spriteForward = transform.FindChild("spriteDirectionBarF").gameObject;
-		spriteForward1 = transform.FindChild("spriteForward").gameObject;
-		spriteBack = transform.FindChild("spriteDirectionBarB").gameObject;		
-		spriteBack1 = transform.FindChild("spriteBack").gameObject;	
+		spriteDirectionBarF = transform.FindChild("spriteDirectionBarF").gameObject;
+		spriteForward = transform.FindChild("spriteForward").gameObject;
+		spriteDirectionBarB = transform.FindChild("spriteDirectionBarB").gameObject;		
+		spriteBack = transform.FindChild("spriteBack").gameObject;	
 		
 		spriteAccelTe = transform.FindChild("spriteAccelTe");
 		spriteAccel = transform.FindChild("spriteAccel");
@@ -95,10 +95,10 @@ public class csBLBoardNGUI : MonoBehaviour {
 		spriteRightRoad = transform.FindChild("spriteRightRoadMark");			
 		
 		goflashScoreUp.SetActive(false);
+		spriteDirectionBarF.SetActive(true);
 		spriteForward.SetActive(true);
-		spriteForward1.SetActive(true);
-		spriteBack.SetActive(false);		
-		spriteBack1.SetActive(false);
+		spriteDirectionBarB.SetActive(false);		
+		spriteBack.SetActive(false);
 
 		ResultGO.SetActive(false);
 	}
@@ -181,10 +181,10 @@ public class csBLBoardNGUI : MonoBehaviour {
 		{
 			spriteBLMT.SetActive(true);
 			spriteBRMT.SetActive(true);							
-			spriteForward.gameObject.SetActive(true);
-			spriteForward1.gameObject.SetActive(true);	
+			spriteDirectionBarF.gameObject.SetActive(true);
+			spriteForward.gameObject.SetActive(true);	
+			spriteDirectionBarB.gameObject.SetActive(false);	
 			spriteBack.gameObject.SetActive(false);	
-			spriteBack1.gameObject.SetActive(false);	
 			
 			spriteAccelTe.gameObject.SetActive(true);	
 			spriteAccel.gameObject.SetActive(true);	
@@ -266,22 +266,22 @@ public class csBLBoardNGUI : MonoBehaviour {
 		{
 			// Checking only one sprite of the pair is enough because SetDirect always toggles all
 			// four together.
-			if(!spriteForward.activeSelf)
+			if(!spriteDirectionBarF.activeSelf)
 			{
+				spriteDirectionBarF.SetActive(true);
 				spriteForward.SetActive(true);
-				spriteForward1.SetActive(true);
+				spriteDirectionBarB.SetActive(false);
 				spriteBack.SetActive(false);
-				spriteBack1.SetActive(false);
 			}
 		}
 		else
 		{
-			if(!spriteBack.activeSelf)
+			if(!spriteDirectionBarB.activeSelf)
 			{
+				spriteDirectionBarF.SetActive(false);
 				spriteForward.SetActive(false);
-				spriteForward1.SetActive(false);
-				spriteBack.SetActive(true);
-				spriteBack1.SetActive(true);	
+				spriteDirectionBarB.SetActive(true);
+				spriteBack.SetActive(true);	
 			}
 		}
 	}

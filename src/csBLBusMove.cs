@@ -291,16 +291,13 @@ public class csBLBusMove : MonoBehaviour {
 			Global.curOnRoad = string.Empty;
 		}						
 		
-		// Keeps the pivot's z rotation at zero, so fn1 measures how far the bus body is tilted
-		// from level.
+		// Keeps the pivot's z rotation at zero.
 		CenterOfMass.eulerAngles = new Vector3(CenterOfMass.eulerAngles.x, CenterOfMass.eulerAngles.y, 0);
-		float fn1  = Vector3.Angle(CenterOfMass.up, transform.up);					
 
-		bool B5 = gValue.groundedFL && gValue.groundedFR && gValue.groundedBL && gValue.groundedBR;
-		bool B6 = !(gValue.groundedFL && gValue.groundedBL);
-		bool B7 = !(gValue.groundedFR && gValue.groundedBR);
-		// Runs when either the whole left side or the whole right side is off the ground.
-		if(B6 || B7)		
+		bool fLeftLifted = !(gValue.groundedFL && gValue.groundedBL);
+		bool fRightLifted = !(gValue.groundedFR && gValue.groundedBR);
+		// Runs when any wheel is off the ground.
+		if(fLeftLifted || fRightLifted)		
 		{
 			// Below a velocity of about 38.7 m/s (the square root of 1500), the step ends with no
 			// damping.
@@ -309,18 +306,17 @@ public class csBLBusMove : MonoBehaviour {
 				return;
 			}
 			
-			float maxAngleVelocity = 250f/3.6f;
+			float dampTopSpeed_s = 250f/3.6f;
 
-			float angleSpeedlow = maxAngleVelocity - gValue.curSpeed_s;
-			if(angleSpeedlow < 0.1f)
+			float speedBelowTop_s = dampTopSpeed_s - gValue.curSpeed_s;
+			if(speedBelowTop_s < 0.1f)
 			{
-				angleSpeedlow = 0.1f;
+				speedBelowTop_s = 0.1f;
 			}
 
-			Vector3 tempVec = rigidbody.angularVelocity;
 			// Spin is scaled down as speed approaches about 69.4 m/s (250 km/h). At 30 m/s the
 			// spin keeps about 0.57 of itself, and the factor never drops below 0.1/69.4.
-			rigidbody.angularVelocity = tempVec * (angleSpeedlow/maxAngleVelocity);
+			rigidbody.angularVelocity *= speedBelowTop_s/dampTopSpeed_s;
 		}
 	}	
 		

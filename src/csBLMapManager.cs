@@ -34,8 +34,8 @@ public class csBLMapManager : MonoBehaviour {
 		AllBuildCounts = objs.Length;
 		for ( int i = 0; i < constMaxMapCount; i++ ){
 			int buildno = i % AllBuildCounts + 1;
-			csBLMapInfo MapGO = new csBLMapInfo( buildno );
-			RemainMaps.Add( MapGO );
+			csBLMapInfo mapInfo = new csBLMapInfo( buildno );
+			RemainMaps.Add( mapInfo );
 		}
 		// Nine random segments take slots -4..4, so four sit behind and four ahead of slot 0. The
 		// pool of 20 leaves 11 spare.
@@ -80,29 +80,29 @@ public class csBLMapManager : MonoBehaviour {
 	void CreateForwardMap(){
 		csBLMapInfo zMap = (csBLMapInfo)CurActivedMaps[CurActivedMaps.Count - 1];
 		int curMapNo = zMap.zNo;
-		csBLMapInfo DestMap = (csBLMapInfo)CurActivedMaps[0];
+		csBLMapInfo oldMap = (csBLMapInfo)CurActivedMaps[0];
 		int randindex = UnityEngine.Random.Range( 0, RemainMaps.Count );
 		csBLMapInfo newMap = (csBLMapInfo)RemainMaps[randindex];
 		newMap.SetActiveMap( curMapNo + 1 );
-		DestMap.SetInActiveMap();
+		oldMap.SetInActiveMap();
 		CurActivedMaps.RemoveAt( 0 );
 		RemainMaps.RemoveAt( randindex );
 		CurActivedMaps.Add( newMap );
-		RemainMaps.Add( DestMap );
+		RemainMaps.Add( oldMap );
 	}
 
 	void CreateBackMap(){
 		csBLMapInfo zMap = (csBLMapInfo)CurActivedMaps[0];
 		int curMapNo = zMap.zNo;
-		csBLMapInfo DestMap = (csBLMapInfo)CurActivedMaps[CurActivedMaps.Count - 1];
+		csBLMapInfo oldMap = (csBLMapInfo)CurActivedMaps[CurActivedMaps.Count - 1];
 		int randindex = UnityEngine.Random.Range( 0, RemainMaps.Count );
 		csBLMapInfo newMap = (csBLMapInfo)RemainMaps[randindex];
 		newMap.SetActiveMap( curMapNo - 1 );
-		DestMap.SetInActiveMap();
+		oldMap.SetInActiveMap();
 		CurActivedMaps.RemoveAt( CurActivedMaps.Count - 1 );
 		RemainMaps.RemoveAt( randindex );
 		CurActivedMaps.Insert( 0, newMap );
-		RemainMaps.Add( DestMap );
+		RemainMaps.Add( oldMap );
 	}
 	
 	/// <summary>

@@ -117,9 +117,9 @@ public class csBLVehicleManager : MonoBehaviour {
 			
 			
 			vehiclenum = UnityEngine.Random.Range(0, BackCarPrefs.Length)+1;
-			GameObject obj1 = (Instantiate(Resources.Load("BackCars/Car" + vehiclenum.ToString())) as GameObject);
-			obj1.GetComponent<csVehicleMove1>().Hide();
-			Global.hideCarList.Add(obj1);
+			GameObject carObj = (Instantiate(Resources.Load("BackCars/Car" + vehiclenum.ToString())) as GameObject);
+			carObj.GetComponent<csVehicleMove1>().Hide();
+			Global.hideCarList.Add(carObj);
 			
 		}
 		

@@ -32,9 +32,9 @@ public class csBloodController : MonoBehaviour {
 		decreaseStep = 0.06f;
 		nowcol = new Color(0,0,0,0);
 		
-		GameObject[] objSave = GameObject.FindGameObjectsWithTag("BloodView");
-		if (objSave.Length > 0) {
-			blood = objSave[0].transform;
+		GameObject[] bloodViews = GameObject.FindGameObjectsWithTag("BloodView");
+		if (bloodViews.Length > 0) {
+			blood = bloodViews[0].transform;
 		}
 	}
 

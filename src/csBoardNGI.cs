@@ -12,10 +12,10 @@ public class csBoardNGI : MonoBehaviour {
 	public GameObject goTopIndicator;
 	public GameObject goBackIndicator;
 	
+	GameObject spriteDirectionBarF;
+	GameObject spriteDirectionBarB;
 	GameObject spriteForward;
 	GameObject spriteBack;
-	GameObject spriteForward1;
-	GameObject spriteBack1;
 	Transform spriteHealthBarTe;
 	Transform spriteHealthBar;
 	UISprite spriteBlackMark;
@@ -69,10 +69,10 @@ public class csBoardNGI : MonoBehaviour {
 			Inited = true;
 		}
 		
-		spriteForward =	transform.FindChild("spriteDirectionBarF").gameObject;
-		spriteForward1 = transform.FindChild("spriteForward").gameObject;
-		spriteBack = transform.FindChild("spriteDirectionBarB").gameObject;
-		spriteBack1 = transform.FindChild("spriteBack").gameObject;
+		spriteDirectionBarF =	transform.FindChild("spriteDirectionBarF").gameObject;
+		spriteForward = transform.FindChild("spriteForward").gameObject;
+		spriteDirectionBarB = transform.FindChild("spriteDirectionBarB").gameObject;
+		spriteBack = transform.FindChild("spriteBack").gameObject;
 		spriteHealthBarTe = transform.FindChild("spriteHealthBarTe");
 		spriteHealthBar = transform.FindChild("spriteHealthBar");
 		spriteBlackMark = transform.FindChild("spriteBlackMark").GetComponent<UISprite>();
@@ -96,10 +96,10 @@ public class csBoardNGI : MonoBehaviour {
 		btnLevelExit = transform.FindChild("btnLevelExit").gameObject;
 		btnRecordView = transform.FindChild("btnRecordView").gameObject;
 		
+		spriteDirectionBarF.SetActive(true);
 		spriteForward.SetActive(true);
-		spriteForward1.SetActive(true);
+		spriteDirectionBarB.SetActive(false);
 		spriteBack.SetActive(false);
-		spriteBack1.SetActive(false);
 		
 		btnRecordView.SetActive(false);
 		btnLevelExit.SetActive(false);
@@ -148,10 +148,10 @@ public class csBoardNGI : MonoBehaviour {
 				spriteBRMT.SetActive(true);
 				spriteRTMT.SetActive(true);
 				spriteLTMT.SetActive(true);
+				spriteDirectionBarF.gameObject.SetActive(true);
 				spriteForward.gameObject.SetActive(true);
-				spriteForward1.gameObject.SetActive(true);
+				spriteDirectionBarB.gameObject.SetActive(false);
 				spriteBack.gameObject.SetActive(false);
-				spriteBack1.gameObject.SetActive(false);
 				spriteAccelTe.gameObject.SetActive(true);
 				spriteAccel.gameObject.SetActive(true);
 				spriteBrakeTe.gameObject.SetActive(true);
@@ -220,10 +220,10 @@ public class csBoardNGI : MonoBehaviour {
 				spriteBRMT.SetActive(false);
 				spriteRTMT.SetActive(false);
 				spriteLTMT.SetActive(false);
+				spriteDirectionBarF.gameObject.SetActive(false);
 				spriteForward.gameObject.SetActive(false);
-				spriteForward1.gameObject.SetActive(false);
+				spriteDirectionBarB.gameObject.SetActive(false);
 				spriteBack.gameObject.SetActive(false);
-				spriteBack1.gameObject.SetActive(false);
 				spriteAccelTe.gameObject.SetActive(false);
 				spriteAccel.gameObject.SetActive(false);
 				spriteBrakeTe.gameObject.SetActive(false);
@@ -293,22 +293,22 @@ public class csBoardNGI : MonoBehaviour {
 	{
 		if (direct == true)
 		{
-			if(spriteForward.activeSelf == false)
+			if(spriteDirectionBarF.activeSelf == false)
 			{
+				spriteDirectionBarF.SetActive(true);
 				spriteForward.SetActive(true);
-				spriteForward1.SetActive(true);
+				spriteDirectionBarB.SetActive(false);
 				spriteBack.SetActive(false);
-				spriteBack1.SetActive(false);
 			}
 		}
 		else
 		{
-			if(spriteBack.activeSelf == false)
+			if(spriteDirectionBarB.activeSelf == false)
 			{
+				spriteDirectionBarF.SetActive(false);
 				spriteForward.SetActive(false);
-				spriteForward1.SetActive(false);
+				spriteDirectionBarB.SetActive(true);
 				spriteBack.SetActive(true);
-				spriteBack1.SetActive(true);
 			}
 		}
 	}

@@ -226,7 +226,7 @@ public class csFBLeaderBoard : MonoBehaviour {
 		GameFacebook.userListScores.Clear();
 	}
 	
-	IEnumerator LoadAvatar(int userCount, string url)
+	IEnumerator LoadAvatar(int itemIndex, string url)
     {
     	
         WWW www = new WWW(url);
@@ -248,7 +248,7 @@ public class csFBLeaderBoard : MonoBehaviour {
         {
             yield break;
         }
-        GameObject obj = (GameObject)itemList[userCount];
+        GameObject obj = (GameObject)itemList[itemIndex];
         Material newmat = new Material( Shader.Find("Unlit/Transparent Colored"));
         newmat.mainTexture = www.texture;
         obj.transform.FindChild("texAvatar").GetComponent<UITexture>().material = newmat;

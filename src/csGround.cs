@@ -65,23 +65,23 @@ public class csGround : MonoBehaviour {
 	bool IsNearGroundOut()
 	{
 		// Half-size of the near square: 300 * 0.30 = 90 units from the centre on x or z.
-		float x1 = constWidth1 * 0.30f;
-		if ( buspos.x < groundpos.x - x1 )
+		float halfSize = constWidth1 * 0.30f;
+		if ( buspos.x < groundpos.x - halfSize )
 		{
 			return true;
 		}
 
-		if ( buspos.x > groundpos.x + x1 )
+		if ( buspos.x > groundpos.x + halfSize )
 		{
 			return true;
 		}
 
-		if ( buspos.z < groundpos.z - x1 )
+		if ( buspos.z < groundpos.z - halfSize )
 		{
 			return true;
 		}
 
-		if ( buspos.z > groundpos.z + x1 )
+		if ( buspos.z > groundpos.z + halfSize )
 		{
 			return true;
 		}
@@ -94,24 +94,24 @@ public class csGround : MonoBehaviour {
 	bool IsGroundOut()
 	{
 		// Half-size of the main square: 1000 * 0.45 = 450 units on x or z before the ground moves.
-		float x1 = constWidth * 0.45f;
-		if ( buspos.x < groundpos.x - x1 )
+		float halfSize = constWidth * 0.45f;
+		if ( buspos.x < groundpos.x - halfSize )
 		{
 			return true;
 		}
 
 
-		if ( buspos.x > groundpos.x + x1 )
+		if ( buspos.x > groundpos.x + halfSize )
 		{
 			return true;
 		}
 
-		if ( buspos.z < groundpos.z - x1 )
+		if ( buspos.z < groundpos.z - halfSize )
 		{
 			return true;
 		}
 
-		if ( buspos.z > groundpos.z + x1 )
+		if ( buspos.z > groundpos.z + halfSize )
 		{
 			return true;
 		}

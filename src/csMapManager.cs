@@ -26,17 +26,17 @@ public class CParkMap
 
 			// The level layout and building are placed at the map's CenterPos child, not at pos
 			// itself.
-			Vector3 pp = map.transform.FindChild("CenterPos").position;
-			Vector3 ee = map.transform.FindChild("CenterPos").eulerAngles;
+			Vector3 centerPos = map.transform.FindChild("CenterPos").position;
+			Vector3 centerEuler = map.transform.FindChild("CenterPos").eulerAngles;
 	
 			// Level prefabs are numbered from 1, so gCurLevel 0 loads Level1.
 			parkset = UnityEngine.Object.Instantiate(Resources.Load("ParkSet/Levels/Level" + (Global.gCurLevel+1)) )as GameObject;
-			parkset.transform.position = pp;
-			parkset.transform.eulerAngles = ee;
+			parkset.transform.position = centerPos;
+			parkset.transform.eulerAngles = centerEuler;
 	
 			building = UnityEngine.Object.Instantiate(Resources.Load("ParkBuildings/Start/StartBuilding")) as GameObject;
-			building.transform.position = pp;
-			building.transform.eulerAngles = ee;
+			building.transform.position = centerPos;
+			building.transform.eulerAngles = centerEuler;
 
 			// Start lists are rebuilt each time; the end lists are only appended to.
 			Global.prevcarPosList.Clear();
@@ -87,17 +87,17 @@ public class CParkMap
 		{
 			map = UnityEngine.Object.Instantiate(Resources.Load("ParkSet/ParkingEnd")) as GameObject;
 			map.transform.position = pos;map.transform.eulerAngles = euler;
-			Vector3 pp = map.transform.FindChild("CenterPos").position;
-			Vector3 ee = map.transform.FindChild("CenterPos").eulerAngles;
+			Vector3 centerPos = map.transform.FindChild("CenterPos").position;
+			Vector3 centerEuler = map.transform.FindChild("CenterPos").eulerAngles;
 
 			recordcampos = map.transform.FindChild("RecordCameraPos").position;
 			parkset = UnityEngine.Object.Instantiate(Resources.Load("ParkSet/Levels/Level" + (Global.gCurLevel+1))) as GameObject;
-			parkset.transform.position = pp;
-			parkset.transform.eulerAngles = ee;
+			parkset.transform.position = centerPos;
+			parkset.transform.eulerAngles = centerEuler;
 
 			building = UnityEngine.Object.Instantiate(Resources.Load("ParkBuildings/End/EndBuilding")) as GameObject;
-			building.transform.position = pp;
-			building.transform.eulerAngles = ee;
+			building.transform.position = centerPos;
+			building.transform.eulerAngles = centerEuler;
 
 			GameObject posmap = UnityEngine.Object.Instantiate(Resources.Load("BackVehiclePos/VehicleEndPos")) as GameObject;
 			posmap.transform.position = pos;posmap.transform.eulerAngles = euler;

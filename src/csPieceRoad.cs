@@ -788,29 +788,29 @@ public class csPieceRoad : MonoBehaviour
 	/// </summary>
 	public void AddVehicleVPos ( int mapnum, Vector3 carpos, Vector3 careuler, Vector3 buspos, Vector3 buseuler, bool fspwan)
 	{
-		VehicleVPos a = new VehicleVPos ();
-		a.pos = carpos;
-		a.euler = careuler;
-		a.fSpwanpos = fspwan;
-		VehicleVPos b = new VehicleVPos ();
-		b.pos = buspos;
-		b.euler = buseuler;
-		b.fSpwanpos = fspwan;
+		VehicleVPos carVPos = new VehicleVPos ();
+		carVPos.pos = carpos;
+		carVPos.euler = careuler;
+		carVPos.fSpwanpos = fspwan;
+		VehicleVPos busVPos = new VehicleVPos ();
+		busVPos.pos = buspos;
+		busVPos.euler = buseuler;
+		busVPos.fSpwanpos = fspwan;
 
 		if (mapnum < 0) 
 		{
-			Global.prevcarPosList.Add (a);
-			Global.prevbusPosList.Add (b);
+			Global.prevcarPosList.Add (carVPos);
+			Global.prevbusPosList.Add (busVPos);
 		} 
 		else if (mapnum > 0) 
 		{
-			Global.nextcarPosList.Add (a);
-			Global.nextbusPosList.Add (b);
+			Global.nextcarPosList.Add (carVPos);
+			Global.nextbusPosList.Add (busVPos);
 		} 
 		else 
 		{
-			Global.curcarPosList.Add (a);
-			Global.curbusPosList.Add (b);
+			Global.curcarPosList.Add (carVPos);
+			Global.curbusPosList.Add (busVPos);
 		}
 	}
 

@@ -215,20 +215,20 @@ public class csScore : MonoBehaviour {
 		float collindexTime = (flTime + frTime + brTime + blTime) / 4;
 		float roadingrate = collindexTime / gValue.RoadingTime;
 		float newScore = roadingrate * gValue.constMaxRoadScore * (Global.gCurLevel + 1) * gValue.UserData.Licence;
-		float newScore2 = 0;
+		float newBonusScore = 0;
 	
 		// Bonus only above a rate of 0.8, and then it is 60% of the base road score formula.
 		if(roadingrate > 0.8f) {
-			newScore2 = gValue.constMaxRoadScore * 0.6f * roadingrate * (Global.gCurLevel + 1) * gValue.UserData.Licence;
+			newBonusScore = gValue.constMaxRoadScore * 0.6f * roadingrate * (Global.gCurLevel + 1) * gValue.UserData.Licence;
 		}
 		
 		gValue.RoadScore = newScore;
-		gValue.RoadBonousScore = newScore2;
+		gValue.RoadBonousScore = newBonusScore;
 		
 		// 버스주행은 보너스로 추가로 점수가 나간다.
 		if(gValue.UserData.BusType == 1) {
 			gValue.RoadScore = newScore + newScore * gValue.constBusWeight;
-			gValue.RoadBonousScore = newScore2 + newScore2 * gValue.constBusWeight;
+			gValue.RoadBonousScore = newBonusScore + newBonusScore * gValue.constBusWeight;
 		}
 	}
 	
@@ -244,7 +244,7 @@ public class csScore : MonoBehaviour {
 			return;
 		}
 
-		bool fCollide = true;
+		bool fInSlot = true;
 		float tmpScore = 0;
 		
 		// A temporary object placed at the park slot; the car's pose is copied into its children,
@@ -278,25 +278,25 @@ public class csScore : MonoBehaviour {
 		// Each wheel point must lie inside a 4 by 12 box around the slot centre, meaning |x| <= 2
 		// and |z| <= 6.
 		if(Target1.position.x < -2f || Target1.position.x > 2f || Target1.position.z < -6f || Target1.position.z > 6f) {
-			fCollide = false;
+			fInSlot = false;
 		}
 		if(Target2.position.x < -2f || Target2.position.x > 2f || Target2.position.z < -6f || Target2.position.z > 6f) {
-			fCollide = false;
+			fInSlot = false;
 		}
 		if(Target3.position.x < -2f || Target3.position.x > 2f || Target3.position.z < -6f || Target3.position.z > 6f) {
-			fCollide = false;
+			fInSlot = false;
 		}
 		if(Target4.position.x < -2f || Target4.position.x > 2f || Target4.position.z < -6f || Target4.position.z > 6f) {
-			fCollide = false;
+			fInSlot = false;
 		}
 
 		// Cars turned more than 45 degrees from the slot direction fail, even when all four wheels
 		// are inside the box.
 		if(Vector3.Angle(TestTargetTr.forward, Target0.forward) > 45f) {
-			fCollide = false;
+			fInSlot = false;
 		}
 		
-		if(fCollide) {
+		if(fInSlot) {
 			gValue.ParkScore = gValue.constMaxParkScore * (Global.gCurLevel + 1) * gValue.UserData.Licence;
 		}
 				
@@ -309,7 +309,7 @@ public class csScore : MonoBehaviour {
 		// 보너스 주차점수(위치, 각도)
 		float diffdist = 0;
 		float diffangle = 0;
-		if(fCollide) {
+		if(fInSlot) {
 			diffdist = Vector3.Distance(TestTargetTr.position, Target0.position);
 			diffangle = Vector3.Angle(TestTargetTr.forward, Target0.forward);
 			

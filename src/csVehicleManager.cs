@@ -137,8 +137,8 @@ public class csVehicleManager : MonoBehaviour
         VehiclesInited = true;
 
 
-        UnityEngine.Object[] list1 = Resources.LoadAll("BackBuses");
-        UnityEngine.Object[] list2 = Resources.LoadAll("BackCars");
+        UnityEngine.Object[] busPrefs = Resources.LoadAll("BackBuses");
+        UnityEngine.Object[] carPrefs = Resources.LoadAll("BackCars");
 
 
         Global.liveBusList.Clear();
@@ -149,7 +149,7 @@ public class csVehicleManager : MonoBehaviour
         {
             // Random.Range with ints excludes the max, so randnum is 1..Length; prefabs must be
             // named Bus1..BusN with no gaps, or Instantiate gets null.
-            int randnum = UnityEngine.Random.Range(0, list1.Length) + 1;
+            int randnum = UnityEngine.Random.Range(0, busPrefs.Length) + 1;
 
 
             GameObject tempgo = Instantiate(Resources.Load("BackBuses/Bus" + randnum.ToString())) as GameObject;
@@ -158,7 +158,7 @@ public class csVehicleManager : MonoBehaviour
             tempgo.GetComponent<csVehicleMove1>().Hide();
             Global.hideBusList.Add(tempgo);
 
-            randnum = UnityEngine.Random.Range(0, list2.Length) + 1;
+            randnum = UnityEngine.Random.Range(0, carPrefs.Length) + 1;
 
 
 
@@ -393,9 +393,9 @@ public class csVehicleManager : MonoBehaviour
             
             // Adding Count before the modulo keeps the index non-negative; with one vehicle it
             // points at itself, hence the Count > 1 checks below.
-            int prevnum = (i + 1 + Global.liveCarList.Count) % Global.liveCarList.Count;
+            int forwardnum = (i + 1 + Global.liveCarList.Count) % Global.liveCarList.Count;
 
-            GameObject forwardgo = (GameObject)Global.liveCarList[prevnum];
+            GameObject forwardgo = (GameObject)Global.liveCarList[forwardnum];
 
             Vector3 curpos = curgo.transform.position;
             Vector3 forwardpos = forwardgo.transform.position;
@@ -486,9 +486,9 @@ public class csVehicleManager : MonoBehaviour
         for (int i = 0; i < Global.liveBusList.Count; i++)
         {
             GameObject curgo = (GameObject)Global.liveBusList[i];
-            int prevnum = (i + 1 + Global.liveBusList.Count) % Global.liveBusList.Count;
+            int forwardnum = (i + 1 + Global.liveBusList.Count) % Global.liveBusList.Count;
 
-            GameObject forwardgo = (GameObject)Global.liveBusList[prevnum];
+            GameObject forwardgo = (GameObject)Global.liveBusList[forwardnum];
 
             Vector3 curpos = curgo.transform.position;
             Vector3 forwardpos = forwardgo.transform.position;

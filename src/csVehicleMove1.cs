@@ -303,16 +303,16 @@ public class csVehicleMove1 : MonoBehaviour
 
 
                 float ftempSecondSpeed = GetSecondSpeed(curSpeed_h);
-                Vector3 target = moveOffset(myTransform.position, nextVPos.pos, ftempSecondSpeed, Time.deltaTime);
+                Vector3 offset = moveOffset(myTransform.position, nextVPos.pos, ftempSecondSpeed, Time.deltaTime);
 
                 // Height is forced to 0; vehicles stay on a flat plane.
-                myTransform.position = new Vector3(myTransform.position.x + target.x,
+                myTransform.position = new Vector3(myTransform.position.x + offset.x,
                                                     0,
-                                                    myTransform.position.z + target.z);
+                                                    myTransform.position.z + offset.z);
 
-                float targetEuler = EulerOffset(tempCalcPos, tempTargetPos, ftempSecondSpeed, Time.deltaTime);
+                float eulerOffset = EulerOffset(tempCalcPos, tempTargetPos, ftempSecondSpeed, Time.deltaTime);
                 myTransform.eulerAngles = new Vector3(0,
-                                        myTransform.eulerAngles.y + targetEuler,
+                                        myTransform.eulerAngles.y + eulerOffset,
                                         0);
 
 
